@@ -1,0 +1,558 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Windows.Forms;
+using Chilkat;
+using Domino;
+using Aspose.Email.Storage.Pst;
+using Aspose.Email.Storage.Mbox;
+
+namespace MBOXConverterWizard
+{
+    public partial class MainWindow : System.Windows.Forms.Form
+    {
+        /// <summary>
+        /// Convert mbox files to maildir format
+        /// </summary>
+        private void ConvertMBoxToMailDirOne()
+        {
+            try
+            {
+                // Later source paths are cut at this length plus one, so every file in
+                // srcMboxFiles must sit under strSourceDirectory; otherwise the Substring below
+                // throws and the outer catch ends the whole run.
+                int intStartChar = strSourceDirectory.Length;
+                for (int x = 0; x < srcMboxFiles.Count; x++)
+                {
+                    // The flag is checked once per file, so a file already being converted runs to
+                    // the end before the loop stops.
+                    if (c213f5ccf5adf6c42c9611e6d6f7f9503 == true)
+                    {
+                        break;
+                    }
+                    // Get file name
+                    string srcFileName = string.Empty;
+                    // Only a backslash is treated as a separator. A path without one leaves
+                    // srcFileName empty, and the archive is then named just "_PSTWizard.tgz".
+                    int index = srcMboxFiles[x].ToString().LastIndexOf('\\');
+                    if (index != -1)
+                    {
+                        srcFileName = srcMboxFiles[x].ToString().Substring(index + 1);
+                        c1faef9c58422ce199f3a160259073d6d = srcFileName;
+                        // Everything from the last dot on is dropped. For "Inbox.mbox" this gives
+                        // "Inbox".
+                        index = srcFileName.ToString().LastIndexOf('.');
+                        if (index != -1)
+                            srcFileName = srcFileName.ToString().Substring(0, index);
+                    }
+                    string strWork = string.Empty;
+                    string strModFileName = string.Empty;
+                    index = strSourceDirectory.ToString().LastIndexOf('\\');
+                    if (index != -1)
+                    {
+                        // The working folder is the output folder plus the last segment of the
+                        // source folder. For source "C:\Mail\Archive" and output "D:\Out" it is
+                        // "D:\Out\Archive".
+                        strModFileName = (strSourceDirectory.ToString().Substring(index + 1));
+                        strWork = strModFileName;
+                        // A failure to create this folder is swallowed here. The path is still
+                        // used below, so any error shows up later, when the reader or the archive
+                        // step touches it.
+                        try
+                        {
+                            strWork = c731503abdf97ead1d4ce93bfe5ea75c4.Text + '\\' + strWork;
+                            if (Directory.Exists(strWork) == false)
+                            {
+                                DirectoryInfo dir = Directory.CreateDirectory(strWork);
+                            }
+                        }
+                        catch { }
+                    }
+                    else
+                        strWork = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
+                    // This is the source path relative to the source root. For
+                    // "C:\Mail\Archive\Work\Inbox.mbox" and root "C:\Mail\Archive" it is
+                    // "Work\Inbox.mbox".
+                    string strRemoveRoot = srcMboxFiles[x].ToString().Substring(intStartChar + 1);
+
+                    index = strSourceDirectory.ToString().LastIndexOf('\\');
+                    if (index == -1)
+                        index = srcMboxFiles[x].ToString().LastIndexOf('\\');
+                    if (index != -1)
+                    {
+                        // Each pass takes one leading segment off the relative path and appends it
+                        // to strWork, creating that folder if it is absent. The file name itself
+                        // becomes the last folder, so "Work\Inbox.mbox" yields
+                        // "...\Archive\Work\Inbox.mbox\".
+                        while (index != -1)
+                        {
+                            // index is reused here as the loop condition. The loop ends only
+                            // through the break taken once no separator is left.
+                            index = strRemoveRoot.IndexOf('\\');
+                            if (index != -1)
+                            {
+                                string strFolderPath = strRemoveRoot.Substring(0, index);
+
+                                if (Directory.Exists(strWork + '\\' + strFolderPath) == false)
+                                {
+                                    strWork = strWork + '\\' + strFolderPath;
+                                    DirectoryInfo dir = Directory.CreateDirectory(strWork);
+                                }
+                                else
+                                    strWork = strWork + '\\' + strFolderPath;
+                                strRemoveRoot = strRemoveRoot.Remove(0, index + 1);
+                            }
+                            else
+                            {
+                                string strFolderPath = strRemoveRoot;
+                                // When the last folder already exists, strWork is not extended, so
+                                // messages land one level higher than they do for a fresh folder.
+                                if (Directory.Exists(strWork + '\\' + strFolderPath) == false)
+                                {
+                                    strWork = strWork + '\\' + strFolderPath;
+                                    DirectoryInfo dir = Directory.CreateDirectory(strWork);
+                                }
+                                break;
+                            }
+                        }
+                    }
+
+                    // The stream is passed to the reader and never closed on its own. It is
+                    // released only if reader.Dispose closes it. An exception before line 104
+                    // leaves the file open.
+                    FileStream f = new FileStream(srcMboxFiles[x].ToString(), FileMode.Open, FileAccess.Read);
+                    MboxrdStorageReader reader = new MboxrdStorageReader(f, false);
+
+                    // Iterate through all top level folders
+                    ReadFolderStructure(9, reader, null, strWork, srcMboxFiles[x].ToString(), "");
+
+                    reader.Dispose();
+
+                    // Create Zip ball
+                    try
+                    {
+                        // -1 and -2 appear to mark the start and end of the archive step for the
+                        // progress display; ShowProgress itself is not part of this file.
+                        ShowProgress(-1);
+                        Chilkat.Tar targz = new Chilkat.Tar();
+                        bool success;
+                        success = targz.UnlockComponent("<CHILKAT-UNLOCK-CODE>");
+
+                        if (success == true)
+                        {
+                            // The "gnu" tar format allows member names longer than the 100
+                            // characters of plain tar, which deep mailbox folder trees can exceed.
+                            targz.WriteFormat = "gnu";
+                            // AddDirRoot takes the whole working tree, including every subfolder
+                            // created above.
+                            success = targz.AddDirRoot(strWork);
+                            if (success == true)
+                            {
+                                // This is a second extension strip. It removes a further suffix,
+                                // so "a.b.mbox" becomes "a".
+                                int index1 = srcFileName.LastIndexOf('.');
+                                if (index1 != -1)
+                                    srcFileName = srcFileName.Remove(index1, srcFileName.Length - index1);
+                                // This field is reset before each archive is written; its meaning
+                                // is not shown here.
+                                cfb8072c9361460544420f25c261391d0 = 0;
+                                // The archive goes straight into the output folder and not into
+                                // the working folder being archived, so it is never packed into
+                                // itself.
+                                string strTarFile = c731503abdf97ead1d4ce93bfe5ea75c4.Text + "\\" + srcFileName + "_PSTWizard" + ".tgz";
+                                success = targz.WriteTarGz(strTarFile);
+                                if (success == true)
+                                {
+                                    ShowProgress(-2);
+                                    // The working tree is deleted only after a successful write.
+                                    // On failure it stays on disk beside any partial output.
+                                    System.IO.Directory.Delete(strWork, true);
+                                }
+                            }
+                        }
+                    }
+                    catch { }
+                }
+                string strMessage = string.Empty;
+                if (c213f5ccf5adf6c42c9611e6d6f7f9503 == true)
+                    strMessage = "MBox Conversion Cancelled\n\n";
+                else
+                    strMessage = "MBox Conversion Completed\n\n";
+
+                strMessage = strMessage + "All converted messages may be found in " + c731503abdf97ead1d4ce93bfe5ea75c4.Text.Trim();
+                // Save the file directory path
+                string dirPath = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
+                // The output path is copied into dirPath before ResetFields, because the text box
+                // may be cleared by it and explorer is opened from the saved copy.
+                ResetFields();
+                DialogResult result = TopMostMessageBox.Show(strMessage, c1510350c585df10be3e0234c7c3b16ec);
+                // This flag is read after ResetFields, so ResetFields must leave it unchanged or
+                // this second notice will never show.
+                if (c5c12cbb0ac42a9bc98c14bb5f86d732a == true)
+                {
+                    strMessage = "Please check the conversion log file for more details";
+                    DialogResult resul = TopMostMessageBox.Show(strMessage, c1510350c585df10be3e0234c7c3b16ec);
+                }
+                if (System.IO.Directory.Exists(dirPath))
+                    System.Diagnostics.Process.Start("explorer.exe", dirPath);
+            }
+            catch (Exception ex)
+            {
+                DialogResult r = MessageBox.Show(ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// Convert mbox files to lotus notes
+        /// </summary>
+        private void ConvertMBoxToLotusNotesOne()
+        {
+            try
+            {
+                string strVersion = string.Empty;
+                string dominoVersion = string.Empty;
+
+                try
+                {
+                    // CREATE THE NOTES SESSION     
+                    ShowNotesProgress(-1);
+                    c8197eb60e15fb1a6571bf222e7158d0e = new NotesSessionClass();
+                    // Initialize with an empty password uses the current Notes user ID. Any
+                    // failure here, such as no Notes client being installed, ends the run through
+                    // the catch below.
+                    c8197eb60e15fb1a6571bf222e7158d0e.Initialize("");
+
+                    // GET THE DB INFORMATION     
+                    dominoVersion = c8197eb60e15fb1a6571bf222e7158d0e.NotesVersion;
+                    dominoVersion = dominoVersion.Replace("Release", "");
+                    // This keeps the first three characters of the version text left after
+                    // "Release" is removed, then strips dots and spaces. For " 9.0.1" it takes "
+                    // 9." and yields "9", so the template opened is "mail9.ntf". A version string
+                    // shorter than three characters throws and reports Notes as missing.
+                    strVersion = dominoVersion.Substring(0, 3);
+                    if (strVersion.Length > 0)
+                    {
+                        strVersion = strVersion.Replace(".", "");
+                        strVersion = strVersion.Replace(" ", "");
+                    }
+                }
+                catch
+                {
+                    string[] strError = { "Notes environment not found on this computer\n Please check intalation" };
+
+                    string strMessage = string.Concat(strError);
+                    DialogResult result = TopMostMessageBox.Show(strMessage, c1510350c585df10be3e0234c7c3b16ec, MessageBoxButtons.OK);
+                    ResetFields();
+                    return;
+                }
+
+                // This is set before the loop, so it stays true even if no file converts.
+                blNsfURL = true;
+                for (int x = 0; x < srcMboxFiles.Count; x++)
+                {
+                    if (c213f5ccf5adf6c42c9611e6d6f7f9503 == true)
+                    {
+                        break;
+                    }
+                    // CONVERT MBOX FILE TO LOTUS NOTES STRUCTURE
+                    try
+                    {
+                        string strFodlerName = string.Empty;
+                        int index = srcMboxFiles[x].ToString().LastIndexOf('\\');
+                        if (index != -1)
+                        {
+                            strFodlerName = srcMboxFiles[x].ToString().Substring(index + 1);
+                        }
+                        try
+                        {
+                            // GET MBOX FILE INFORMATION
+                            c11f5f1bde17f7d7f6b53e2806d61aded = null;
+                            c649dc91bec46233c80b056003e450a8d = null;
+                            // These two paths are built for each mbox file, named after the source
+                            // file, and placed in the output folder.
+                            c43388909f95795130c3bc536decb7178 = c731503abdf97ead1d4ce93bfe5ea75c4.Text + "\\" + strFodlerName + "_PSTWizard_NSFLink.txt";
+                            string strPath = c731503abdf97ead1d4ce93bfe5ea75c4.Text + "\\" + strFodlerName + "_PSTWizard_TempFile";
+                            string dbname = "mail" + strVersion + ".ntf";
+                            // Create the nsf file from the template
+                            NotesDatabase dbDir = c8197eb60e15fb1a6571bf222e7158d0e.GetDatabase("", dbname, true);
+                            // The new database is created from the mail template matching the
+                            // client version found above.
+                            c649dc91bec46233c80b056003e450a8d = dbDir.CreateFromTemplate("", strPath, true, 0);
+                            // Grant reader access on the database
+                            c649dc91bec46233c80b056003e450a8d.GrantAccess("PHOTONADMIN", ACLLEVEL.ACLLEVEL_READER);
+
+                            // READ THE MBOX FILE
+                            FileStream f = new FileStream(srcMboxFiles[x].ToString(), FileMode.Open, FileAccess.Read);
+                            MboxrdStorageReader reader = new MboxrdStorageReader(f, false);
+
+                            // Iterate through all top level folders
+                            ReadFolderStructure(10, reader, null, "", srcMboxFiles[x].ToString(), strFodlerName);
+
+                            reader.Dispose();
+                            c649dc91bec46233c80b056003e450a8d = null;
+                            c11f5f1bde17f7d7f6b53e2806d61aded = null;
+                            dbDir = null;
+                        }
+                        catch
+                        {
+                            string[] strError = { "Problem Creating MBox Conversion\n Check MBox folders mbox file might be open" };
+
+                            string strMessage = string.Concat(strError);
+                            DialogResult result = TopMostMessageBox.Show(strMessage, c1510350c585df10be3e0234c7c3b16ec, MessageBoxButtons.OK);
+                            // Any failure while creating or filling one database stops the whole
+                            // batch, unlike the Exchange and PST paths.
+                            break;
+                        }
+                    }
+                    catch
+                    {
+                    }
+                }
+                try
+                {
+                    // Close the notes session
+
+                    c8197eb60e15fb1a6571bf222e7158d0e = null;
+                }
+                catch { }
+
+                string strMessageBoxText1 = string.Empty;
+                if (c213f5ccf5adf6c42c9611e6d6f7f9503 == true)
+                    strMessageBoxText1 = "MBox Conversion Cancelled\n\n";
+                else
+                    strMessageBoxText1 = "MBox Conversion Completed\n\n";
+
+                strMessageBoxText1 = strMessageBoxText1 + "All converted messages may be found in " + c731503abdf97ead1d4ce93bfe5ea75c4.Text.Trim();
+
+                string strDir = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
+                ResetFields();
+                DialogResult res = TopMostMessageBox.Show(strMessageBoxText1, c1510350c585df10be3e0234c7c3b16ec);
+                if (c5c12cbb0ac42a9bc98c14bb5f86d732a == true)
+                {
+                    strMessageBoxText1 = "Please check the conversion log file for more details";
+                    DialogResult resul = TopMostMessageBox.Show(strMessageBoxText1, c1510350c585df10be3e0234c7c3b16ec);
+                }
+                if (System.IO.Directory.Exists(strDir))
+                    System.Diagnostics.Process.Start("explorer.exe", strDir);
+            }
+            catch (Exception ex)
+            {
+                DialogResult r = MessageBox.Show(ex.Message);
+                ResetFields();
+            }
+        }
+
+        /// <summary>
+        /// Convert mbox files to folders of the exchange mailbox
+        /// </summary>
+        private void ConvertMBoxToExchangeOne()
+        {
+            try
+            {
+                for (int x = 0; x < srcMboxFiles.Count; x++)
+                {
+                    // CONVERT MBOX FILE FORMAT
+                    try
+                    {
+                        if (c213f5ccf5adf6c42c9611e6d6f7f9503 == true)
+                        {
+                            break;
+                        }
+                        // GET MBOX FILE INFORMATION
+                        string strFodlerName = string.Empty;
+                        int index = srcMboxFiles[x].ToString().LastIndexOf('\\');
+                        if (index != -1)
+                        {
+                            strFodlerName = srcMboxFiles[x].ToString().Substring(index + 1);
+                            cd8e2590ad12de08fde43d2edad97bcff = strFodlerName;
+                        }
+                        // Create the target folder in the mailbox
+                        string strTargetFolder = c731503abdf97ead1d4ce93bfe5ea75c4.Text.ToString() + "-" + strFodlerName;
+                        // The fields assigned here hold per-file state for ReadFolderStructure, so
+                        // they must be set before it is called.
+                        c823626ff26d0a89df58b6119a6b18b23 = strTargetFolder;
+                        c3841fdc936034210981fe75ec3926d08 = Client.CreateFolder(c94ebf7a6a383d8bec9d8a14b33fbb5b7.RootUri, strTargetFolder);
+                        c7d436ac765008028566dfd7c9b67eef8 = c3841fdc936034210981fe75ec3926d08;
+                        cd365d0584477fdcfb9a918bb5b37bc1e = srcMboxFiles[x].ToString();
+                        // READ THE MBOX FILE
+                        FileStream f = new FileStream(srcMboxFiles[x].ToString(), FileMode.Open, FileAccess.Read);
+                        MboxrdStorageReader reader = new MboxrdStorageReader(f, false);
+
+                        // Iterate through all top level folders
+                        ReadFolderStructure(11, reader, null, "", srcMboxFiles[x].ToString(), "");
+
+                        reader.Dispose();
+                    }
+                    catch (Exception ex)
+                    {
+                        DialogResult r = MessageBox.Show(ex.Message);
+                        ResetFields();
+                        // The first failing file stops the run and skips the completion message.
+                        return;
+                    }
+                }
+                string strMessage = string.Empty;
+                if (c213f5ccf5adf6c42c9611e6d6f7f9503 == true)
+                    strMessage = "MBox Conversion Cancelled\n\n";
+                else
+                    strMessage = "MBox Conversion Completed\n\n";
+
+                strMessage = strMessage + "All converted messages may be found in the mailbox folder " + c731503abdf97ead1d4ce93bfe5ea75c4.Text.Trim();
+                ResetFields();
+            
+                DialogResult result = TopMostMessageBox.Show(strMessage, c1510350c585df10be3e0234c7c3b16ec);
+                if (c5c12cbb0ac42a9bc98c14bb5f86d732a == true)
+                {
+                    strMessage = "Please check the conversion log file for more details";
+                    DialogResult resul = TopMostMessageBox.Show(strMessage, c1510350c585df10be3e0234c7c3b16ec);
+                }
+            }
+            catch (Exception ex)
+            {
+                DialogResult r = MessageBox.Show(ex.Message);
+                ResetFields();
+            }
+        }
+
+        /// <summary>
+        /// Convert mbox files to outlook's PST or OST format 
+        /// </summary>
+        private void ConvertMBoxToPstOrOst()
+        {
+            try
+            {
+                // Create PST or OST
+                c796be606c8e75ef7e9dc9f567f853106 = null;
+                // When the box is unchecked, one store is shared by all files. When it is checked,
+                // each file gets its own store, created inside the loop.
+                if (cf885c9d464e7b1ff7bfcb70178b08d38.Checked == false)
+                {
+                    c796be606c8e75ef7e9dc9f567f853106 = PersonalStorage.Create(c731503abdf97ead1d4ce93bfe5ea75c4.Text.Trim(), FileFormatVersion.Unicode);
+                    c796be606c8e75ef7e9dc9f567f853106.Store.ChangeDisplayName(cc5f0226c35c05367bc38d8acf1aa9240.FileName);
+                }
+                for (int x = 0; x < srcMboxFiles.Count; x++)
+                {
+                    // CONVERT MBOX FILE FORMAT
+                    try
+                    {
+                        if (c213f5ccf5adf6c42c9611e6d6f7f9503 == true)
+                        {
+                            break;
+                        }
+                        // GET MBOX FILE INFORMATION
+                        string strFolderName = string.Empty;
+                        int index = srcMboxFiles[x].ToString().LastIndexOf('\\');
+                        if (index != -1)
+                        {
+                            strFolderName = srcMboxFiles[x].ToString().Substring(index + 1);
+                        }
+                        FolderInfo newFolder = null;
+                        if (cf885c9d464e7b1ff7bfcb70178b08d38.Checked == true)
+                        {
+                            //Close the store
+                            if (c796be606c8e75ef7e9dc9f567f853106 != null)
+                                c796be606c8e75ef7e9dc9f567f853106.Dispose();
+                            // This removes the last four characters, meant as ".pst". For
+                            // "D:\Out\All.pst" and "Inbox.mbox" the result is
+                            // "D:\Out\All_Inbox.mbox_MBoxWizard.pst".
+                            string strUpdateTargetPSTPath = c731503abdf97ead1d4ce93bfe5ea75c4.Text.Substring(0, c731503abdf97ead1d4ce93bfe5ea75c4.Text.Length - 4);
+                            strUpdateTargetPSTPath = strUpdateTargetPSTPath + "_" + strFolderName + "_MBoxWizard.pst";
+
+                            if (File.Exists(strUpdateTargetPSTPath) == true)
+                            {
+                                // Suffixes build on each other, because strFolderName keeps
+                                // growing: the tries are "_0", then "_0_1", and so on. After 100
+                                // tries the last name is used even if that file exists.
+                                for (int y = 0; y < 100; y++)
+                                {
+                                    // Create unique name for PST
+                                    strUpdateTargetPSTPath = c731503abdf97ead1d4ce93bfe5ea75c4.Text.Substring(0, c731503abdf97ead1d4ce93bfe5ea75c4.Text.Length - 4);
+                                    strFolderName = strFolderName + "_" + y.ToString();
+                                    strUpdateTargetPSTPath = strUpdateTargetPSTPath + "_" + strFolderName + "_MBoxWizard.pst";
+                                    if (File.Exists(strUpdateTargetPSTPath) == false)
+                                        break;
+                                }
+                            }
+                            // The grown strFolderName is also used for the display name, so it
+                            // matches the file that was picked.
+                            string strUpdateTopLevelFolderName = cc5f0226c35c05367bc38d8acf1aa9240.FileName + "_" + strFolderName;
+                            c796be606c8e75ef7e9dc9f567f853106 = PersonalStorage.Create(strUpdateTargetPSTPath.Trim(), FileFormatVersion.Unicode);
+                            c796be606c8e75ef7e9dc9f567f853106.Store.ChangeDisplayName(strUpdateTopLevelFolderName);
+                            newFolder = c796be606c8e75ef7e9dc9f567f853106.RootFolder;
+                        }
+                        else
+                        {
+                            try
+                            {
+                                newFolder = c796be606c8e75ef7e9dc9f567f853106.RootFolder.AddSubFolder(strFolderName);
+                            }
+                            catch
+                            {
+                                // Sub folder with same name exist
+                                strFolderName = strFolderName + "_" + x.ToString();
+                                newFolder = c796be606c8e75ef7e9dc9f567f853106.RootFolder.AddSubFolder(strFolderName);
+                            }
+                        }
+                        // READ THE MBOX FILE
+                        FileStream f = new FileStream(srcMboxFiles[x].ToString(), FileMode.Open, FileAccess.Read);
+                        MboxrdStorageReader reader = new MboxrdStorageReader(f, false);
+
+                        // Iterate through all top level folders
+                        ReadFolderStructure(0, reader, newFolder, "", srcMboxFiles[x].ToString(), "");
+
+                        reader.Dispose();
+                    }
+                    catch
+                    {
+                    }
+                }
+                // In per-file mode this disposes the last store only. Earlier stores were disposed
+                // at the start of each following pass.
+                if (c796be606c8e75ef7e9dc9f567f853106 != null)
+                    c796be606c8e75ef7e9dc9f567f853106.Dispose();
+
+                // Show the Convert Messages
+                string strMessageBoxText = string.Empty;
+                if (c213f5ccf5adf6c42c9611e6d6f7f9503 == true)
+                    strMessageBoxText = "MBox Conversion Cancelled\n\n";
+                else
+                    strMessageBoxText = "MBox Conversion Completed\n\n";
+                string strTargetFile = c731503abdf97ead1d4ce93bfe5ea75c4.Text.Trim();
+                if (cf885c9d464e7b1ff7bfcb70178b08d38.Checked == true)
+                {
+                    // The path shown uses "_ANDXX" as a placeholder pattern; it is not the name of
+                    // a real file.
+                    strTargetFile = strTargetFile.Substring(0, strTargetFile.Length - 4);
+                    strTargetFile = strTargetFile + "_ANDXX_MBoxWizard.pst";
+                }
+                strMessageBoxText = strMessageBoxText + "All converted messages may be found in " + strTargetFile;
+
+                string strDirToCheck = string.Empty;
+                int dirIndex = c731503abdf97ead1d4ce93bfe5ea75c4.Text.LastIndexOf('\\');
+                if (dirIndex != -1)
+                {
+                    strDirToCheck = c731503abdf97ead1d4ce93bfe5ea75c4.Text.Substring(0);
+                    // This keeps the text up to and including the last backslash, which is the
+                    // folder that holds the target file.
+                    strDirToCheck = strDirToCheck.Remove(dirIndex + 1);
+                }
+                ResetFields();
+                DialogResult result = TopMostMessageBox.Show(strMessageBoxText, c1510350c585df10be3e0234c7c3b16ec);
+                if (c5c12cbb0ac42a9bc98c14bb5f86d732a == true)
+                {
+                    strMessageBoxText = "Please check the conversion log file for more details";
+                    DialogResult resul = TopMostMessageBox.Show(strMessageBoxText, c1510350c585df10be3e0234c7c3b16ec);
+                }
+                if (System.IO.Directory.Exists(strDirToCheck))
+                {
+                    Process process = System.Diagnostics.Process.Start("explorer.exe", strDirToCheck);
+                }
+            }
+            catch (Exception ex)
+            {
+                DialogResult r = MessageBox.Show(ex.Message);
+                ResetFields();
+            }
+        }
+    }
+}

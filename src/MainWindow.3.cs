@@ -1,0 +1,714 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Resources;
+using System.Windows.Forms;
+
+
+namespace MBOXConverterWizard
+{
+    public partial class MainWindow : System.Windows.Forms.Form
+    {
+        /// <summary>
+        /// MAIN LOGIC OF SPLIT SELECTED MAILBOXES GOES HERE! 
+        /// </summary>
+
+        void SplitSelectedMailboxes()
+        {
+            try
+            {
+                // If UseOffice cannot be created, the field stays unset. The later InitWord and
+                // CloseWord calls then throw and are swallowed by their own catch blocks.
+                try
+                {
+                    c43bdc1162a8c0d71cb9b51a54884bc0f = new SautinSoft.UseOffice();
+                    c43bdc1162a8c0d71cb9b51a54884bc0f.Serial = "YOUR-USEOFFICE-SERIAL";
+                }
+                catch { }
+
+                try
+                {
+                    // Initialize MS Word for working
+                    int res = c43bdc1162a8c0d71cb9b51a54884bc0f.InitWord();
+                    // A result of 4 from InitWord ends the run before any mailbox is read or any
+                    // folder is created.
+                    if (res == 4)
+                    {
+                        string message = "Unable to invoke Microsoft Word, please consider installing MS Office/MS Word before using this tool.";
+
+                        DialogResult result = TopMostMessageBox.Show(message, c1510350c585df10be3e0234c7c3b16ec);
+                        return;
+                    }
+                }
+                catch { }
+
+                // x is the length of the source directory prefix. Every file in srcMboxFiles is
+                // expected to begin with that prefix followed by a backslash.
+                int x = strSourceDirectory.Length;
+                for (int i = 0; i < srcMboxFiles.Count; i++)
+                {
+                    // A failure on one mailbox skips only that mailbox. The remaining mailboxes
+                    // are still processed.
+                    try
+                    {
+
+                        // The stop flag is read only at the start of each mailbox, so a stop
+                        // request takes effect between mailboxes, never in the middle of one.
+                        if (c213f5ccf5adf6c42c9611e6d6f7f9503) break;
+
+                        string strMboxName = string.Empty;
+                        int iPos = srcMboxFiles[i].ToString().LastIndexOf('\\');
+                        if (iPos != -1)
+                        {
+                            strMboxName = srcMboxFiles[i].ToString().Substring(iPos + 1);
+                            c1faef9c58422ce199f3a160259073d6d = strMboxName;
+                            iPos = strMboxName.ToString().LastIndexOf('.');
+                            if (iPos != -1) strMboxName = strMboxName.ToString().Substring(0, iPos);
+                        }
+
+                        string sTargetSubDirectory = string.Empty, sSubDirectoryContainer = string.Empty;
+                        // The target root is the output folder plus the last segment of the source
+                        // directory. When the source path has no backslash, the output folder is
+                        // used directly.
+                        iPos = strSourceDirectory.ToString().LastIndexOf('\\');
+                        if (iPos != -1)
+                        {
+                            sSubDirectoryContainer = strSourceDirectory.ToString().Substring(iPos + 1);
+                            sTargetSubDirectory = sSubDirectoryContainer;
+
+                            try
+                            {
+                                sTargetSubDirectory = c731503abdf97ead1d4ce93bfe5ea75c4.Text + '\\' + sTargetSubDirectory;
+                                if (!System.IO.Directory.Exists(sTargetSubDirectory))
+                                {
+                                    System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(sTargetSubDirectory);
+                                }
+                            }
+                            catch { }
+
+                        }
+                        else
+                        {
+                            sTargetSubDirectory = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
+                        }
+
+                        // construct new file name, including directory sub structure
+                        string sCurrentDirStruct;
+                        // Strips the source directory and the separator after it, leaving the
+                        // relative path. For example, source "C:\Mail" (length 7) and file
+                        // "C:\Mail\Work\Inbox.mbox" give "Work\Inbox.mbox".
+                        sCurrentDirStruct = srcMboxFiles[i].ToString().Substring(x + 1);
+
+                        iPos = strSourceDirectory.ToString().LastIndexOf('\\');
+                        if (iPos == -1) iPos = srcMboxFiles[i].ToString().LastIndexOf('\\');
+                        if (iPos != -1)
+                        {
+                            // Walks the relative path one segment at a time, creating each folder
+                            // under the target. The last segment is the mailbox file name itself,
+                            // so every mailbox gets its own folder, such as
+                            // "...\Mail\Work\Inbox.mbox".
+                            while (true)
+                            {
+                                iPos = sCurrentDirStruct.IndexOf('\\');
+                                if (iPos != -1)
+                                {
+
+                                    string sDirName = sCurrentDirStruct.Substring(0, iPos);
+                                    // Both branches extend the target path in the same way. Only a
+                                    // folder that is missing gets created.
+                                    if (!System.IO.Directory.Exists(sTargetSubDirectory + '\\' + sDirName))
+                                    {
+                                        sTargetSubDirectory = sTargetSubDirectory + '\\' + sDirName;
+                                        System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(sTargetSubDirectory);
+                                    }
+                                    else sTargetSubDirectory = sTargetSubDirectory + '\\' + sDirName;
+
+                                    sCurrentDirStruct = sCurrentDirStruct.Remove(0, iPos + 1);
+
+                                }
+                                else
+                                {
+                                    string sDirName = sCurrentDirStruct;
+                                    if (!System.IO.Directory.Exists(sTargetSubDirectory + '\\' + sDirName))
+                                    {
+                                        sTargetSubDirectory = sTargetSubDirectory + '\\' + sDirName;
+                                        System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(sTargetSubDirectory);
+                                    }
+
+                                    break;
+                                }
+                            }
+                        }
+
+                        // Opened read-only, so a mailbox that is open in another program can still
+                        // be read if that program allows shared reading.
+                        System.IO.FileStream reader = new System.IO.FileStream(srcMboxFiles[i].ToString(), System.IO.FileMode.Open, System.IO.FileAccess.Read);
+
+                        // We need to read from mailbox file
+                        Aspose.Email.Storage.Mbox.MboxrdStorageReader mboxrdReader = new Aspose.Email.Storage.Mbox.MboxrdStorageReader(reader, false);
+                        // The first argument selects how ReadFolderStructure writes messages. This
+                        // path uses 8, and the other split methods use 4, 3 and 12.
+                        ReadFolderStructure(8, mboxrdReader, null, sTargetSubDirectory, srcMboxFiles[i].ToString(), string.Empty);
+                        mboxrdReader.Dispose();
+                    }
+                    catch { }
+                }
+
+                try
+                {
+                    // Word is closed only after every mailbox has been handled or the loop has
+                    // been stopped.
+                    c43bdc1162a8c0d71cb9b51a54884bc0f.CloseWord();
+                }
+                catch { }
+
+                string sMessage;
+
+                if (c213f5ccf5adf6c42c9611e6d6f7f9503)
+                    sMessage = "Successfully finished splitting selected mailboxes into EML files.";
+                else
+                    sMessage = "Successfully finished exporting selected mailboxes to Microsoft Exchange / Outlook.";
+
+                sMessage += "\n\nYou will find an index file in the folder: " + c731503abdf97ead1d4ce93bfe5ea75c4.Text.Trim();
+                string sTargetDirectory = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
+                // Index files are cleaned up before the summary is shown, so the folder the user
+                // opens is already in its final state.
+                Utils_CleanupMessageIndexFiles();
+                System.Windows.Forms.DialogResult resMsg = TopMostMessageBox.Show(sMessage, c1510350c585df10be3e0234c7c3b16ec);
+                // When this flag is set, the user is told before results are packaged and sent.
+                if (this.c5c12cbb0ac42a9bc98c14bb5f86d732a)
+                {
+                    sMessage = "Your results will now be packaged into a zip file.\nAn email client may launch, with the zip file as an attachment. Please send the" +
+                                           "email to generate a new case at the support desk.\nClick the OK button to proceed.";
+                    MainWindow.TopMostMessageBox.Show(sMessage, this.c1510350c585df10be3e0234c7c3b16ec);
+                }
+                // Explorer is opened only when the output folder exists. The path is quoted so
+                // that folder names with spaces stay one argument.
+                if (System.IO.Directory.Exists(sTargetDirectory))
+                    System.Diagnostics.Process.Start(@"C:\WINDOWS\explorer.exe", "\"" + sTargetDirectory + "\"");
+            }
+            catch (System.Exception exc)
+            {
+                // Any failure outside the per-mailbox loop ends the whole run and shows only the
+                // exception message.
+                DialogResult sd = MessageBox.Show(exc.Message);
+            }
+        }
+
+        void SplitSelectedMailboxesExport()
+        {
+            try
+            {
+                int x = strSourceDirectory.Length;
+                for (int i = 0; i < srcMboxFiles.Count; i++)
+                {
+                    try
+                    {
+
+                        if (c213f5ccf5adf6c42c9611e6d6f7f9503) break;
+
+                        string strMboxName = string.Empty;
+                        int iPos = srcMboxFiles[i].ToString().LastIndexOf('\\');
+                        if (iPos != -1)
+                        {
+                            strMboxName = srcMboxFiles[i].ToString().Substring(iPos + 1);
+                            c1faef9c58422ce199f3a160259073d6d = strMboxName;
+                            iPos = strMboxName.ToString().LastIndexOf('.');
+                            if (iPos != -1) strMboxName = strMboxName.ToString().Substring(0, iPos);
+                        }
+
+                        // Export mode writes every mailbox into the output folder itself, without
+                        // recreating the source layout.
+                        string sTargetFolder = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
+
+                        System.IO.FileStream reader = new System.IO.FileStream(srcMboxFiles[i].ToString(), System.IO.FileMode.Open, System.IO.FileAccess.Read);
+
+                        // We need to read from mailbox file
+                        Aspose.Email.Storage.Mbox.MboxrdStorageReader mboxrdReader = new Aspose.Email.Storage.Mbox.MboxrdStorageReader(reader, false);
+                        // Mode 4 passes the output folder unchanged for every mailbox.
+                        ReadFolderStructure(4, mboxrdReader, null, sTargetFolder, srcMboxFiles[i].ToString(), string.Empty);
+                        mboxrdReader.Dispose();
+                    }
+                    catch { }
+                }
+                // The shared writer is disposed once, after all mailboxes, instead of once per
+                // mailbox.
+                if (ca8d3a34ca777664caf6d44fab13b4809 != null) ca8d3a34ca777664caf6d44fab13b4809.Dispose();
+
+                string sMessage;
+
+                if (c213f5ccf5adf6c42c9611e6d6f7f9503)
+                    sMessage = "Successfully finished splitting selected mailboxes into EML files.";
+                else
+                    sMessage = "Successfully finished exporting selected mailboxes to Microsoft Exchange / Outlook.";
+
+                sMessage += "\n\nYou will find an index file in the folder: " + c731503abdf97ead1d4ce93bfe5ea75c4.Text.Trim();
+                string sTargetDirectory = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
+                Utils_CleanupMessageIndexFiles();
+                DialogResult resMsg = TopMostMessageBox.Show(sMessage, c1510350c585df10be3e0234c7c3b16ec);
+
+                if (this.c5c12cbb0ac42a9bc98c14bb5f86d732a)
+                {
+                    sMessage = "Your results will now be packaged into a zip file.\nAn email client may launch, with the zip file as an attachment. Please send the" +
+                                        "email to generate a new case at the support desk.\nClick the OK button to proceed.";
+                    MainWindow.TopMostMessageBox.Show(sMessage, this.c1510350c585df10be3e0234c7c3b16ec);
+                }
+                if (System.IO.Directory.Exists(sTargetDirectory))
+                {
+                    Process process = System.Diagnostics.Process.Start(@"C:\WINDOWS\explorer.exe", "\"" + sTargetDirectory + "\"");
+                }
+
+            }
+            catch (System.Exception exc)
+            {
+                DialogResult sd = MessageBox.Show(exc.Message);
+            }
+        }
+        /// <summary>
+        /// Same folder layout as SplitSelectedMailboxes, but Word is not started and mode 3 is
+        /// used.
+        /// </summary>
+        void SplitSelectedMailboxesSubFolder()
+        {
+            try
+            {
+                int x = strSourceDirectory.Length;
+                for (int i = 0; i < srcMboxFiles.Count; i++)
+                {
+                    try
+                    {
+
+                        if (c213f5ccf5adf6c42c9611e6d6f7f9503) break;
+
+                        string strMboxName = string.Empty;
+                        int iPos = srcMboxFiles[i].ToString().LastIndexOf('\\');
+                        if (iPos != -1)
+                        {
+                            strMboxName = srcMboxFiles[i].ToString().Substring(iPos + 1);
+                            c1faef9c58422ce199f3a160259073d6d = strMboxName;
+                            iPos = strMboxName.ToString().LastIndexOf('.');
+                            if (iPos != -1) strMboxName = strMboxName.ToString().Substring(0, iPos);
+                        }
+
+                        string sTargetSubDirectory = string.Empty, sSubDirectoryContainer = string.Empty;
+                        iPos = strSourceDirectory.ToString().LastIndexOf('\\');
+                        if (iPos != -1)
+                        {
+                            sSubDirectoryContainer = strSourceDirectory.ToString().Substring(iPos + 1);
+                            sTargetSubDirectory = sSubDirectoryContainer;
+                            try
+                            {
+                                sTargetSubDirectory = c731503abdf97ead1d4ce93bfe5ea75c4.Text + '\\' + sTargetSubDirectory;
+                                if (!System.IO.Directory.Exists(sTargetSubDirectory))
+                                {
+                                    System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(sTargetSubDirectory);
+                                }
+                            }
+                            catch { }
+                        }
+                        else
+                        {
+                            sTargetSubDirectory = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
+                        }
+
+                        // construct new file name, including directory sub structure
+                        string sCurrentDirStruct = srcMboxFiles[i].ToString().Substring(x + 1);
+
+                        iPos = strSourceDirectory.ToString().LastIndexOf('\\');
+                        if (iPos == -1) iPos = srcMboxFiles[i].ToString().LastIndexOf('\\');
+                        if (iPos != -1)
+                        {
+                            while (true)
+                            {
+                                iPos = sCurrentDirStruct.IndexOf('\\');
+                                if (iPos != -1)
+                                {
+
+                                    string sDirName = sCurrentDirStruct.Substring(0, iPos);
+                                    if (!System.IO.Directory.Exists(sTargetSubDirectory + '\\' + sDirName))
+                                    {
+                                        sTargetSubDirectory = sTargetSubDirectory + '\\' + sDirName;
+                                        System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(sTargetSubDirectory);
+                                    }
+                                    else sTargetSubDirectory = sTargetSubDirectory + '\\' + sDirName;
+
+                                    sCurrentDirStruct = sCurrentDirStruct.Remove(0, iPos + 1);
+
+                                }
+                                else
+                                {
+                                    string sDirName = sCurrentDirStruct;
+                                    if (!System.IO.Directory.Exists(sTargetSubDirectory + '\\' + sDirName))
+                                    {
+                                        sTargetSubDirectory = sTargetSubDirectory + '\\' + sDirName;
+                                        System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(sTargetSubDirectory);
+                                    }
+
+                                    break;
+                                }
+                            }
+                        }
+
+                        System.IO.FileStream reader = new System.IO.FileStream(srcMboxFiles[i].ToString(), System.IO.FileMode.Open, System.IO.FileAccess.Read);
+
+                        // We need to read from mailbox file
+                        Aspose.Email.Storage.Mbox.MboxrdStorageReader mboxrdReader = new Aspose.Email.Storage.Mbox.MboxrdStorageReader(reader, false);
+                        // Mode 3 receives the per-mailbox folder built above.
+                        ReadFolderStructure(3, mboxrdReader, null, sTargetSubDirectory, srcMboxFiles[i].ToString(), string.Empty);
+                        mboxrdReader.Dispose();
+                    }
+                    catch { }
+                }
+                string sMessage;
+
+                if (c213f5ccf5adf6c42c9611e6d6f7f9503)
+                    sMessage = "Successfully finished splitting selected mailboxes into EML files.";
+                else
+                    sMessage = "Successfully finished exporting selected mailboxes to Microsoft Exchange / Outlook.";
+
+                sMessage += "\n\nYou will find an index file in the folder: " + c731503abdf97ead1d4ce93bfe5ea75c4.Text.Trim();
+                string sTargetDirectory = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
+                Utils_CleanupMessageIndexFiles();
+                System.Windows.Forms.DialogResult resMsg = TopMostMessageBox.Show(sMessage, c1510350c585df10be3e0234c7c3b16ec);
+                if (this.c5c12cbb0ac42a9bc98c14bb5f86d732a)
+                {
+                    sMessage = "Your results will now be packaged into a zip file.\nAn email client may launch, with the zip file as an attachment. Please send the" +
+                                           "email to generate a new case at the support desk.\nClick the OK button to proceed.";
+                    MainWindow.TopMostMessageBox.Show(sMessage, this.c1510350c585df10be3e0234c7c3b16ec);
+                }
+                if (System.IO.Directory.Exists(sTargetDirectory))
+                {
+                    Process process = System.Diagnostics.Process.Start(@"C:\WINDOWS\explorer.exe", "\"" + sTargetDirectory + "\"");
+                }
+
+            }
+            catch (System.Exception exc)
+            {
+                DialogResult sd = MessageBox.Show(exc.Message);
+            }
+        }
+
+        /// <summary>
+        /// Gathers each source mailbox into one output mailbox of the same name, alongside a folder
+        /// per source.
+        /// </summary>
+        void SplitSelectedMailboxesAllmessagesInBase()
+        {
+            try
+            {
+                int x = strSourceDirectory.Length;
+                string sCurrentDirStruct = string.Empty;
+                int iPos = 0;
+                for (int i = 0; i < srcMboxFiles.Count; i++)
+                {
+                    try
+                    {
+                        if (c213f5ccf5adf6c42c9611e6d6f7f9503) break;
+
+                        string sZLibTargetDirectory = string.Empty;
+                        iPos = srcMboxFiles[i].ToString().LastIndexOf('\\');
+                        if (iPos != -1)
+                        {
+                            sCurrentDirStruct = srcMboxFiles[i].ToString().Substring(iPos + 1);
+                            // Each mailbox gets a folder named after the source file name plus
+                            // c_AssortedZLibExtension. For example, "Inbox.mbox" gives
+                            // "Inbox.mbox" followed by that extension.
+                            sZLibTargetDirectory = c731503abdf97ead1d4ce93bfe5ea75c4.Text + '\\' + sCurrentDirStruct + c_AssortedZLibExtension;
+                            System.IO.DirectoryInfo di;
+                            // A new writer is opened only when the mailbox folder did not exist
+                            // yet and no output file of that name exists. Any earlier writer is
+                            // disposed first, so at most one is open at a time.
+                            if (!System.IO.Directory.Exists(sZLibTargetDirectory))
+                            {
+                                di = System.IO.Directory.CreateDirectory(sZLibTargetDirectory);
+
+                                // The output mailbox takes the source file name and sits directly
+                                // in the output folder, beside the folder created above.
+                                cf8d85c29a337c91c74460496681b812e = c731503abdf97ead1d4ce93bfe5ea75c4.Text + '\\' + sCurrentDirStruct;
+                                if (!System.IO.File.Exists(cf8d85c29a337c91c74460496681b812e))
+                                {
+                                    if (ca8d3a34ca777664caf6d44fab13b4809 != null)
+                                    {
+                                        ca8d3a34ca777664caf6d44fab13b4809.Dispose();
+                                        ca8d3a34ca777664caf6d44fab13b4809 = null;
+                                    }
+                                    ca8d3a34ca777664caf6d44fab13b4809 = new Aspose.Email.Storage.Mbox.MboxrdStorageWriter(cf8d85c29a337c91c74460496681b812e, false);
+
+                                }
+                            }
+                        }
+
+                        System.IO.FileStream reader = new System.IO.FileStream(srcMboxFiles[i].ToString(), System.IO.FileMode.Open, System.IO.FileAccess.Read);
+
+                        // We need to read from mailbox file
+                        Aspose.Email.Storage.Mbox.MboxrdStorageReader mboxrdReader = new Aspose.Email.Storage.Mbox.MboxrdStorageReader(reader, false);
+                        // No target directory is passed here. Output goes through the writer field
+                        // opened above.
+                        ReadFolderStructure(12, mboxrdReader, null, string.Empty, srcMboxFiles[i].ToString(), string.Empty);
+                        mboxrdReader.Dispose();
+                        // Closes the per-mailbox writer so its file is complete before the next
+                        // mailbox starts. If no writer was opened for this mailbox, the exception
+                        // is swallowed by the catch below and the loop moves on.
+                        ca8d3a34ca777664caf6d44fab13b4809.Dispose();
+                    }
+                    catch { }
+                }
+
+                string sMessage;
+                if (c213f5ccf5adf6c42c9611e6d6f7f9503)
+                    sMessage = "Successfully finished splitting selected mailboxes into EML files.";
+                else
+                    sMessage = "Successfully finished exporting selected mailboxes to Microsoft Exchange / Outlook.";
+
+                // The trimmed path is shown to the user, but the untrimmed text is used for the
+                // existence check and for Explorer.
+                string sPath = c731503abdf97ead1d4ce93bfe5ea75c4.Text.Trim();
+                sMessage += "\n\nYou will find the files in folder: " + sPath;
+                string sTargetDirectory = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
+                Utils_CleanupMessageIndexFiles();
+                System.Windows.Forms.DialogResult resMsg = TopMostMessageBox.Show(sMessage, this.c1510350c585df10be3e0234c7c3b16ec);
+                if (this.c5c12cbb0ac42a9bc98c14bb5f86d732a)
+                {
+                    sMessage = "Your results will now be packaged into a zip file.\nAn email client may launch, with the zip file as an attachment. Please send the" +
+                                           "email to generate a new case at the support desk.\nClick the OK button to proceed.";
+                    resMsg = MainWindow.TopMostMessageBox.Show(sMessage, this.c1510350c585df10be3e0234c7c3b16ec);
+                }
+                if (System.IO.Directory.Exists(sTargetDirectory))
+                {
+                    Process process = System.Diagnostics.Process.Start(@"C:\WINDOWS\explorer.exe", "\"" + sTargetDirectory + "\"");
+                }
+            }
+            catch (Exception exc)
+            {
+                System.Windows.Forms.MessageBox.Show(exc.Message);
+            }
+        }
+
+
+        string GetDirFromMboxFileName(string sCurrentDirStruct)
+        {
+            string sResult;
+            // Cuts at the last ".mbox". For example, "Inbox.mbox" gives "Inbox", and "a.mbox.bak"
+            // gives "a". The match is case sensitive, so "Inbox.MBOX" is returned unchanged.
+            int iPos = sCurrentDirStruct.LastIndexOf(".mbox");
+            if (iPos != -1)
+            {
+                sResult = sCurrentDirStruct.Substring(0, iPos);
+            }
+            else
+                sResult = sCurrentDirStruct;
+
+            return sResult;
+        }
+
+        /// <summary>
+        /// Any exception in the closing handler is swallowed, and the close then goes ahead unless
+        /// e.Cancel was already set.
+        /// </summary>
+        private void MainWindow_Closing(object sender, System.Windows.Forms.FormClosingEventArgs e)
+        {
+            try
+            {
+                string sMessage;
+                MessageBoxButtons buttons;
+                DialogResult result;
+
+                // A non-null worker means a conversion is running. The worker is suspended while
+                // the warning is shown and resumed afterwards, and the close is always cancelled
+                // in this case.
+                if (this.c248505e56b766093497d81ab4d5a11c5 != null)
+                {
+                    // suspend
+                    if (c248505e56b766093497d81ab4d5a11c5 != null)
+                        c248505e56b766093497d81ab4d5a11c5.Suspend();
+                    sMessage = "Execution of Splitting process is already in progress, please wait for the execution to finish.";
+                    buttons = MessageBoxButtons.OK;
+                    result = MessageBox.Show(sMessage, this.c1510350c585df10be3e0234c7c3b16ec, buttons, MessageBoxIcon.Warning);
+
+                    // resume
+                    if (c248505e56b766093497d81ab4d5a11c5 != null)
+                        c248505e56b766093497d81ab4d5a11c5.Resume();
+                    e.Cancel = true;
+                }
+                else
+                {
+                    sMessage = "Are you sure you want to exit?";
+                    buttons = MessageBoxButtons.YesNo;
+                    result = MessageBox.Show(sMessage, this.c1510350c585df10be3e0234c7c3b16ec, buttons, MessageBoxIcon.Question);
+                    if (result == DialogResult.Yes)
+                    {
+                        // After the user confirms exit, every running process whose name contains
+                        // "excel", in any case, is killed. This includes processes that this tool
+                        // did not start.
+                        Process[] arrayProcess = System.Diagnostics.Process.GetProcesses();
+                        for (int i = 0; i < arrayProcess.Length; i++)
+                        {
+                            Process process = arrayProcess[i];
+                            string titleHeader = process.ProcessName.ToLower();
+                            if (titleHeader.Contains("excel"))
+                            {
+                                process.Kill();
+                            }
+                        }
+
+                    }
+                    else
+                    {
+                        e.Cancel = true;
+                    }
+
+                }
+            }
+            catch { }
+        }
+
+        private void ThreadMakeStore(object sender, System.EventArgs e)
+        {
+
+        }
+
+        private void MainWindow_Load(object sender, System.EventArgs e)
+        {
+
+        }
+
+        private void label1_Click(object sender, System.EventArgs e)
+        {
+
+        }
+
+        private void btnInvokeFile(object sender, System.EventArgs e)
+        {
+            // The document is looked up relative to the current working directory, which is not
+            // always the executable's folder.
+            if (File.Exists(System.IO.Directory.GetCurrentDirectory() + "\\MboxDocs.pdf"))
+            {
+                Process process = System.Diagnostics.Process.Start(System.IO.Directory.GetCurrentDirectory() + "\\MboxDocs.pdf", c90eda106920f7e1284f37305c251c81f);
+                // Blocks the UI thread until the viewer process exits. Only after that are the two
+                // registry values written.
+                process.WaitForExit();
+                bool flag = this.WriteRegistryValue_1();
+                bool flag1 = this.WriteRegistryValue();
+            }
+        }
+
+        private void btnEDBImport_Click(object sender, System.EventArgs e)
+        {
+            Process pdbProc = System.Diagnostics.Process.Start(new ProcessStartInfo(@"http://www.mailtools.example/document_manager.aspx?ID=263"));
+        }
+
+        public void Add1(TreeNode treeNodes, string strSource, int iImage, int yImage)
+        {
+            this.c63b3da79c4bb00ceab4345cbaca4ccdd.Text = strSource + "  Processing .....";
+            // The first call, on an empty tree, adds a root node and selects it. Later calls add a
+            // child under the given node. Either way the new node is kept in the field, which
+            // becomes the parent for the next level.
+            if (c46e90b58824396833ba0cc1430ba8868.Nodes.Count == 0)
+            {
+                this.c6d279759d6e4d1db7f14d52fad72b65c = c46e90b58824396833ba0cc1430ba8868.Nodes.Add(strSource, strSource, iImage, yImage);
+                c46e90b58824396833ba0cc1430ba8868.SelectedNode = c46e90b58824396833ba0cc1430ba8868.Nodes[0];
+                c46e90b58824396833ba0cc1430ba8868.Focus();
+            }
+            else
+            {
+                this.c6d279759d6e4d1db7f14d52fad72b65c = treeNodes.Nodes.Add(strSource, strSource, iImage, yImage);
+            }
+
+            c46e90b58824396833ba0cc1430ba8868.ExpandAll();
+        }
+
+        /// <summary>
+        /// Lists .ost and .pst files first, then the subdirectories that contain such files
+        /// somewhere beneath them, recursing into each one. This runs off the UI thread, so all
+        /// tree changes go through Invoke.
+        /// </summary>
+        private void PopulateTreeView1(string strSrcDirectory, System.Windows.Forms.TreeNode wtnParent)
+        {
+
+            // An access error in any directory ends the listing at that level silently. Entries
+            // added before the error stay in the tree.
+            try
+            {
+
+                string RootPath = System.IO.Path.GetTempPath();
+                RootPath += @"\";
+                string[] FilesInAddonEXPORTDirectory;
+                string strCouldBeFileOrDirectory = string.Empty;
+
+                FilesInAddonEXPORTDirectory = System.IO.Directory.GetFiles(strSrcDirectory, "*", System.IO.SearchOption.TopDirectoryOnly);
+                for (int iFiles = 0; iFiles < FilesInAddonEXPORTDirectory.Length; iFiles++)
+                {
+
+                    // The cancel flag is checked only while scanning files at each level. The
+                    // directory loop does not check it.
+                    if (c8fe301560e8064970f31744a8b63c7e7) break;
+
+                    strCouldBeFileOrDirectory = FilesInAddonEXPORTDirectory[iFiles];
+
+                    // The extension test ignores case, so ".PST" matches as well.
+                    if (strCouldBeFileOrDirectory.ToLower().EndsWith(".ost") || strCouldBeFileOrDirectory.ToLower().EndsWith(".pst"))
+                    {
+                        string sFileName = string.Empty;
+                        int iPos = strCouldBeFileOrDirectory.ToString().LastIndexOf('\\');
+                        if (iPos != -1)
+                        {
+                            sFileName = strCouldBeFileOrDirectory.ToString().Substring(iPos + 1);
+                        }
+                        // Store files use images 19 and 20, while folders use image 6.
+                        this.c46e90b58824396833ba0cc1430ba8868.Invoke(new Add(Add1), new object[] {wtnParent, sFileName, 19, 20 });
+                    }
+
+                }
+
+
+                // Check Directories
+                strCouldBeFileOrDirectory = string.Empty;
+                string[] DirsInAddonDirectory;
+                DirsInAddonDirectory = System.IO.Directory.GetDirectories(strSrcDirectory, "*", System.IO.SearchOption.TopDirectoryOnly);
+
+                for (int iDirs = 0; iDirs < DirsInAddonDirectory.Length; iDirs++)
+                {
+                    strCouldBeFileOrDirectory = DirsInAddonDirectory[iDirs];
+                    string dirName = string.Empty;
+                    int iPos = strCouldBeFileOrDirectory.ToString().LastIndexOf('\\');
+                    if (iPos != -1)
+                    {
+                        dirName = strCouldBeFileOrDirectory.ToString().Substring(iPos + 1);
+                    }
+                    // Searches the whole subtree so that a directory is listed only when a .ost or
+                    // .pst file exists somewhere beneath it. Empty branches are never shown.
+                    string[] FilesInDirectory = System.IO.Directory.GetFiles(strCouldBeFileOrDirectory, "*", System.IO.SearchOption.AllDirectories);
+
+                    if (FilesInDirectory.Length > 0)
+                    {
+                        bool bHasPstOrOst = false;
+                        for (int iDir = 0; iDir < FilesInDirectory.Length; iDir++)
+                        {
+                            string strCouldBeFile = FilesInDirectory[iDir];
+                            if (strCouldBeFile.ToLower().EndsWith(".ost") || strCouldBeFile.ToLower().EndsWith(".pst"))
+                            {
+                                bHasPstOrOst = true;
+                                break;
+                            }
+                        }
+                        // A directory is added and then descended into only when it contains at
+                        // least one store file.
+                        if (bHasPstOrOst)
+                        {
+                            this.c46e90b58824396833ba0cc1430ba8868.Invoke(new Add(Add1), new object[] {
+																									  wtnParent, dirName, 6, 6 });
+                            // Recursion depends on Add1 having just stored the new node in the
+                            // field. Invoke is synchronous, so the field is set before this call
+                            // reads it.
+                            PopulateTreeView1(strCouldBeFileOrDirectory, this.c6d279759d6e4d1db7f14d52fad72b65c);
+                        }
+                    }
+
+                }
+            }
+            catch { }
+
+
+        }
+    }
+}
