@@ -26,7 +26,7 @@ namespace MBOXConverterWizard
                 {
                     // The flag is checked once per file, so a file already being converted runs to
                     // the end before the loop stops.
-                    if (c213f5ccf5adf6c42c9611e6d6f7f9503 == true)
+                    if (isCancelled == true)
                     {
                         break;
                     }
@@ -38,7 +38,7 @@ namespace MBOXConverterWizard
                     if (index != -1)
                     {
                         srcFileName = srcMboxFiles[x].ToString().Substring(index + 1);
-                        c1faef9c58422ce199f3a160259073d6d = srcFileName;
+                        strFileName = srcFileName;
                         // Everything from the last dot on is dropped. For "Inbox.mbox" this gives
                         // "Inbox".
                         index = srcFileName.ToString().LastIndexOf('.');
@@ -174,7 +174,7 @@ namespace MBOXConverterWizard
                     catch { }
                 }
                 string strMessage = string.Empty;
-                if (c213f5ccf5adf6c42c9611e6d6f7f9503 == true)
+                if (isCancelled == true)
                     strMessage = "MBox Conversion Cancelled\n\n";
                 else
                     strMessage = "MBox Conversion Completed\n\n";
@@ -185,13 +185,13 @@ namespace MBOXConverterWizard
                 // The output path is copied into dirPath before ResetFields, because the text box
                 // may be cleared by it and explorer is opened from the saved copy.
                 ResetFields();
-                DialogResult result = TopMostMessageBox.Show(strMessage, c1510350c585df10be3e0234c7c3b16ec);
+                DialogResult result = TopMostMessageBox.Show(strMessage, strTitle);
                 // This flag is read after ResetFields, so ResetFields must leave it unchanged or
                 // this second notice will never show.
                 if (c5c12cbb0ac42a9bc98c14bb5f86d732a == true)
                 {
                     strMessage = "Please check the conversion log file for more details";
-                    DialogResult resul = TopMostMessageBox.Show(strMessage, c1510350c585df10be3e0234c7c3b16ec);
+                    DialogResult resul = TopMostMessageBox.Show(strMessage, strTitle);
                 }
                 if (System.IO.Directory.Exists(dirPath))
                     System.Diagnostics.Process.Start("explorer.exe", dirPath);
@@ -216,14 +216,14 @@ namespace MBOXConverterWizard
                 {
                     // CREATE THE NOTES SESSION     
                     ShowNotesProgress(-1);
-                    c8197eb60e15fb1a6571bf222e7158d0e = new NotesSessionClass();
+                    notesSession = new NotesSessionClass();
                     // Initialize with an empty password uses the current Notes user ID. Any
                     // failure here, such as no Notes client being installed, ends the run through
                     // the catch below.
-                    c8197eb60e15fb1a6571bf222e7158d0e.Initialize("");
+                    notesSession.Initialize("");
 
                     // GET THE DB INFORMATION     
-                    dominoVersion = c8197eb60e15fb1a6571bf222e7158d0e.NotesVersion;
+                    dominoVersion = notesSession.NotesVersion;
                     dominoVersion = dominoVersion.Replace("Release", "");
                     // This keeps the first three characters of the version text left after
                     // "Release" is removed, then strips dots and spaces. For " 9.0.1" it takes "
@@ -241,7 +241,7 @@ namespace MBOXConverterWizard
                     string[] strError = { "Notes environment not found on this computer\n Please check intalation" };
 
                     string strMessage = string.Concat(strError);
-                    DialogResult result = TopMostMessageBox.Show(strMessage, c1510350c585df10be3e0234c7c3b16ec, MessageBoxButtons.OK);
+                    DialogResult result = TopMostMessageBox.Show(strMessage, strTitle, MessageBoxButtons.OK);
                     ResetFields();
                     return;
                 }
@@ -250,7 +250,7 @@ namespace MBOXConverterWizard
                 blNsfURL = true;
                 for (int x = 0; x < srcMboxFiles.Count; x++)
                 {
-                    if (c213f5ccf5adf6c42c9611e6d6f7f9503 == true)
+                    if (isCancelled == true)
                     {
                         break;
                     }
@@ -267,19 +267,19 @@ namespace MBOXConverterWizard
                         {
                             // GET MBOX FILE INFORMATION
                             c11f5f1bde17f7d7f6b53e2806d61aded = null;
-                            c649dc91bec46233c80b056003e450a8d = null;
+                            targetDatabase = null;
                             // These two paths are built for each mbox file, named after the source
                             // file, and placed in the output folder.
                             c43388909f95795130c3bc536decb7178 = c731503abdf97ead1d4ce93bfe5ea75c4.Text + "\\" + strFodlerName + "_PSTWizard_NSFLink.txt";
                             string strPath = c731503abdf97ead1d4ce93bfe5ea75c4.Text + "\\" + strFodlerName + "_PSTWizard_TempFile";
                             string dbname = "mail" + strVersion + ".ntf";
                             // Create the nsf file from the template
-                            NotesDatabase dbDir = c8197eb60e15fb1a6571bf222e7158d0e.GetDatabase("", dbname, true);
+                            NotesDatabase dbDir = notesSession.GetDatabase("", dbname, true);
                             // The new database is created from the mail template matching the
                             // client version found above.
-                            c649dc91bec46233c80b056003e450a8d = dbDir.CreateFromTemplate("", strPath, true, 0);
+                            targetDatabase = dbDir.CreateFromTemplate("", strPath, true, 0);
                             // Grant reader access on the database
-                            c649dc91bec46233c80b056003e450a8d.GrantAccess("PHOTONADMIN", ACLLEVEL.ACLLEVEL_READER);
+                            targetDatabase.GrantAccess("PHOTONADMIN", ACLLEVEL.ACLLEVEL_READER);
 
                             // READ THE MBOX FILE
                             FileStream f = new FileStream(srcMboxFiles[x].ToString(), FileMode.Open, FileAccess.Read);
@@ -289,7 +289,7 @@ namespace MBOXConverterWizard
                             ReadFolderStructure(10, reader, null, "", srcMboxFiles[x].ToString(), strFodlerName);
 
                             reader.Dispose();
-                            c649dc91bec46233c80b056003e450a8d = null;
+                            targetDatabase = null;
                             c11f5f1bde17f7d7f6b53e2806d61aded = null;
                             dbDir = null;
                         }
@@ -298,7 +298,7 @@ namespace MBOXConverterWizard
                             string[] strError = { "Problem Creating MBox Conversion\n Check MBox folders mbox file might be open" };
 
                             string strMessage = string.Concat(strError);
-                            DialogResult result = TopMostMessageBox.Show(strMessage, c1510350c585df10be3e0234c7c3b16ec, MessageBoxButtons.OK);
+                            DialogResult result = TopMostMessageBox.Show(strMessage, strTitle, MessageBoxButtons.OK);
                             // Any failure while creating or filling one database stops the whole
                             // batch, unlike the Exchange and PST paths.
                             break;
@@ -312,12 +312,12 @@ namespace MBOXConverterWizard
                 {
                     // Close the notes session
 
-                    c8197eb60e15fb1a6571bf222e7158d0e = null;
+                    notesSession = null;
                 }
                 catch { }
 
                 string strMessageBoxText1 = string.Empty;
-                if (c213f5ccf5adf6c42c9611e6d6f7f9503 == true)
+                if (isCancelled == true)
                     strMessageBoxText1 = "MBox Conversion Cancelled\n\n";
                 else
                     strMessageBoxText1 = "MBox Conversion Completed\n\n";
@@ -326,11 +326,11 @@ namespace MBOXConverterWizard
 
                 string strDir = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
                 ResetFields();
-                DialogResult res = TopMostMessageBox.Show(strMessageBoxText1, c1510350c585df10be3e0234c7c3b16ec);
+                DialogResult res = TopMostMessageBox.Show(strMessageBoxText1, strTitle);
                 if (c5c12cbb0ac42a9bc98c14bb5f86d732a == true)
                 {
                     strMessageBoxText1 = "Please check the conversion log file for more details";
-                    DialogResult resul = TopMostMessageBox.Show(strMessageBoxText1, c1510350c585df10be3e0234c7c3b16ec);
+                    DialogResult resul = TopMostMessageBox.Show(strMessageBoxText1, strTitle);
                 }
                 if (System.IO.Directory.Exists(strDir))
                     System.Diagnostics.Process.Start("explorer.exe", strDir);
@@ -354,7 +354,7 @@ namespace MBOXConverterWizard
                     // CONVERT MBOX FILE FORMAT
                     try
                     {
-                        if (c213f5ccf5adf6c42c9611e6d6f7f9503 == true)
+                        if (isCancelled == true)
                         {
                             break;
                         }
@@ -364,15 +364,15 @@ namespace MBOXConverterWizard
                         if (index != -1)
                         {
                             strFodlerName = srcMboxFiles[x].ToString().Substring(index + 1);
-                            cd8e2590ad12de08fde43d2edad97bcff = strFodlerName;
+                            strFolderName = strFodlerName;
                         }
                         // Create the target folder in the mailbox
                         string strTargetFolder = c731503abdf97ead1d4ce93bfe5ea75c4.Text.ToString() + "-" + strFodlerName;
                         // The fields assigned here hold per-file state for ReadFolderStructure, so
                         // they must be set before it is called.
-                        c823626ff26d0a89df58b6119a6b18b23 = strTargetFolder;
-                        c3841fdc936034210981fe75ec3926d08 = Client.CreateFolder(c94ebf7a6a383d8bec9d8a14b33fbb5b7.RootUri, strTargetFolder);
-                        c7d436ac765008028566dfd7c9b67eef8 = c3841fdc936034210981fe75ec3926d08;
+                        strCurrentFolder = strTargetFolder;
+                        rootFolderInfo = Client.CreateFolder(mailboxInfo.RootUri, strTargetFolder);
+                        currentFolderInfo = rootFolderInfo;
                         cd365d0584477fdcfb9a918bb5b37bc1e = srcMboxFiles[x].ToString();
                         // READ THE MBOX FILE
                         FileStream f = new FileStream(srcMboxFiles[x].ToString(), FileMode.Open, FileAccess.Read);
@@ -392,7 +392,7 @@ namespace MBOXConverterWizard
                     }
                 }
                 string strMessage = string.Empty;
-                if (c213f5ccf5adf6c42c9611e6d6f7f9503 == true)
+                if (isCancelled == true)
                     strMessage = "MBox Conversion Cancelled\n\n";
                 else
                     strMessage = "MBox Conversion Completed\n\n";
@@ -400,11 +400,11 @@ namespace MBOXConverterWizard
                 strMessage = strMessage + "All converted messages may be found in the mailbox folder " + c731503abdf97ead1d4ce93bfe5ea75c4.Text.Trim();
                 ResetFields();
             
-                DialogResult result = TopMostMessageBox.Show(strMessage, c1510350c585df10be3e0234c7c3b16ec);
+                DialogResult result = TopMostMessageBox.Show(strMessage, strTitle);
                 if (c5c12cbb0ac42a9bc98c14bb5f86d732a == true)
                 {
                     strMessage = "Please check the conversion log file for more details";
-                    DialogResult resul = TopMostMessageBox.Show(strMessage, c1510350c585df10be3e0234c7c3b16ec);
+                    DialogResult resul = TopMostMessageBox.Show(strMessage, strTitle);
                 }
             }
             catch (Exception ex)
@@ -422,20 +422,20 @@ namespace MBOXConverterWizard
             try
             {
                 // Create PST or OST
-                c796be606c8e75ef7e9dc9f567f853106 = null;
+                pst = null;
                 // When the box is unchecked, one store is shared by all files. When it is checked,
                 // each file gets its own store, created inside the loop.
                 if (cf885c9d464e7b1ff7bfcb70178b08d38.Checked == false)
                 {
-                    c796be606c8e75ef7e9dc9f567f853106 = PersonalStorage.Create(c731503abdf97ead1d4ce93bfe5ea75c4.Text.Trim(), FileFormatVersion.Unicode);
-                    c796be606c8e75ef7e9dc9f567f853106.Store.ChangeDisplayName(cc5f0226c35c05367bc38d8acf1aa9240.FileName);
+                    pst = PersonalStorage.Create(c731503abdf97ead1d4ce93bfe5ea75c4.Text.Trim(), FileFormatVersion.Unicode);
+                    pst.Store.ChangeDisplayName(saveFileDialog1.FileName);
                 }
                 for (int x = 0; x < srcMboxFiles.Count; x++)
                 {
                     // CONVERT MBOX FILE FORMAT
                     try
                     {
-                        if (c213f5ccf5adf6c42c9611e6d6f7f9503 == true)
+                        if (isCancelled == true)
                         {
                             break;
                         }
@@ -450,8 +450,8 @@ namespace MBOXConverterWizard
                         if (cf885c9d464e7b1ff7bfcb70178b08d38.Checked == true)
                         {
                             //Close the store
-                            if (c796be606c8e75ef7e9dc9f567f853106 != null)
-                                c796be606c8e75ef7e9dc9f567f853106.Dispose();
+                            if (pst != null)
+                                pst.Dispose();
                             // This removes the last four characters, meant as ".pst". For
                             // "D:\Out\All.pst" and "Inbox.mbox" the result is
                             // "D:\Out\All_Inbox.mbox_MBoxWizard.pst".
@@ -475,22 +475,22 @@ namespace MBOXConverterWizard
                             }
                             // The grown strFolderName is also used for the display name, so it
                             // matches the file that was picked.
-                            string strUpdateTopLevelFolderName = cc5f0226c35c05367bc38d8acf1aa9240.FileName + "_" + strFolderName;
-                            c796be606c8e75ef7e9dc9f567f853106 = PersonalStorage.Create(strUpdateTargetPSTPath.Trim(), FileFormatVersion.Unicode);
-                            c796be606c8e75ef7e9dc9f567f853106.Store.ChangeDisplayName(strUpdateTopLevelFolderName);
-                            newFolder = c796be606c8e75ef7e9dc9f567f853106.RootFolder;
+                            string strUpdateTopLevelFolderName = saveFileDialog1.FileName + "_" + strFolderName;
+                            pst = PersonalStorage.Create(strUpdateTargetPSTPath.Trim(), FileFormatVersion.Unicode);
+                            pst.Store.ChangeDisplayName(strUpdateTopLevelFolderName);
+                            newFolder = pst.RootFolder;
                         }
                         else
                         {
                             try
                             {
-                                newFolder = c796be606c8e75ef7e9dc9f567f853106.RootFolder.AddSubFolder(strFolderName);
+                                newFolder = pst.RootFolder.AddSubFolder(strFolderName);
                             }
                             catch
                             {
                                 // Sub folder with same name exist
                                 strFolderName = strFolderName + "_" + x.ToString();
-                                newFolder = c796be606c8e75ef7e9dc9f567f853106.RootFolder.AddSubFolder(strFolderName);
+                                newFolder = pst.RootFolder.AddSubFolder(strFolderName);
                             }
                         }
                         // READ THE MBOX FILE
@@ -508,12 +508,12 @@ namespace MBOXConverterWizard
                 }
                 // In per-file mode this disposes the last store only. Earlier stores were disposed
                 // at the start of each following pass.
-                if (c796be606c8e75ef7e9dc9f567f853106 != null)
-                    c796be606c8e75ef7e9dc9f567f853106.Dispose();
+                if (pst != null)
+                    pst.Dispose();
 
                 // Show the Convert Messages
                 string strMessageBoxText = string.Empty;
-                if (c213f5ccf5adf6c42c9611e6d6f7f9503 == true)
+                if (isCancelled == true)
                     strMessageBoxText = "MBox Conversion Cancelled\n\n";
                 else
                     strMessageBoxText = "MBox Conversion Completed\n\n";
@@ -537,11 +537,11 @@ namespace MBOXConverterWizard
                     strDirToCheck = strDirToCheck.Remove(dirIndex + 1);
                 }
                 ResetFields();
-                DialogResult result = TopMostMessageBox.Show(strMessageBoxText, c1510350c585df10be3e0234c7c3b16ec);
+                DialogResult result = TopMostMessageBox.Show(strMessageBoxText, strTitle);
                 if (c5c12cbb0ac42a9bc98c14bb5f86d732a == true)
                 {
                     strMessageBoxText = "Please check the conversion log file for more details";
-                    DialogResult resul = TopMostMessageBox.Show(strMessageBoxText, c1510350c585df10be3e0234c7c3b16ec);
+                    DialogResult resul = TopMostMessageBox.Show(strMessageBoxText, strTitle);
                 }
                 if (System.IO.Directory.Exists(strDirToCheck))
                 {

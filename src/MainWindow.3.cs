@@ -21,22 +21,22 @@ namespace MBOXConverterWizard
                 // CloseWord calls then throw and are swallowed by their own catch blocks.
                 try
                 {
-                    c43bdc1162a8c0d71cb9b51a54884bc0f = new SautinSoft.UseOffice();
-                    c43bdc1162a8c0d71cb9b51a54884bc0f.Serial = "YOUR-USEOFFICE-SERIAL";
+                    useOffice = new SautinSoft.UseOffice();
+                    useOffice.Serial = "YOUR-USEOFFICE-SERIAL";
                 }
                 catch { }
 
                 try
                 {
                     // Initialize MS Word for working
-                    int res = c43bdc1162a8c0d71cb9b51a54884bc0f.InitWord();
+                    int res = useOffice.InitWord();
                     // A result of 4 from InitWord ends the run before any mailbox is read or any
                     // folder is created.
                     if (res == 4)
                     {
                         string message = "Unable to invoke Microsoft Word, please consider installing MS Office/MS Word before using this tool.";
 
-                        DialogResult result = TopMostMessageBox.Show(message, c1510350c585df10be3e0234c7c3b16ec);
+                        DialogResult result = TopMostMessageBox.Show(message, strTitle);
                         return;
                     }
                 }
@@ -54,14 +54,14 @@ namespace MBOXConverterWizard
 
                         // The stop flag is read only at the start of each mailbox, so a stop
                         // request takes effect between mailboxes, never in the middle of one.
-                        if (c213f5ccf5adf6c42c9611e6d6f7f9503) break;
+                        if (isCancelled) break;
 
                         string strMboxName = string.Empty;
                         int iPos = srcMboxFiles[i].ToString().LastIndexOf('\\');
                         if (iPos != -1)
                         {
                             strMboxName = srcMboxFiles[i].ToString().Substring(iPos + 1);
-                            c1faef9c58422ce199f3a160259073d6d = strMboxName;
+                            strFileName = strMboxName;
                             iPos = strMboxName.ToString().LastIndexOf('.');
                             if (iPos != -1) strMboxName = strMboxName.ToString().Substring(0, iPos);
                         }
@@ -158,13 +158,13 @@ namespace MBOXConverterWizard
                 {
                     // Word is closed only after every mailbox has been handled or the loop has
                     // been stopped.
-                    c43bdc1162a8c0d71cb9b51a54884bc0f.CloseWord();
+                    useOffice.CloseWord();
                 }
                 catch { }
 
                 string sMessage;
 
-                if (c213f5ccf5adf6c42c9611e6d6f7f9503)
+                if (isCancelled)
                     sMessage = "Successfully finished splitting selected mailboxes into EML files.";
                 else
                     sMessage = "Successfully finished exporting selected mailboxes to Microsoft Exchange / Outlook.";
@@ -174,13 +174,13 @@ namespace MBOXConverterWizard
                 // Index files are cleaned up before the summary is shown, so the folder the user
                 // opens is already in its final state.
                 Utils_CleanupMessageIndexFiles();
-                System.Windows.Forms.DialogResult resMsg = TopMostMessageBox.Show(sMessage, c1510350c585df10be3e0234c7c3b16ec);
+                System.Windows.Forms.DialogResult resMsg = TopMostMessageBox.Show(sMessage, strTitle);
                 // When this flag is set, the user is told before results are packaged and sent.
                 if (this.c5c12cbb0ac42a9bc98c14bb5f86d732a)
                 {
                     sMessage = "Your results will now be packaged into a zip file.\nAn email client may launch, with the zip file as an attachment. Please send the" +
                                            "email to generate a new case at the support desk.\nClick the OK button to proceed.";
-                    MainWindow.TopMostMessageBox.Show(sMessage, this.c1510350c585df10be3e0234c7c3b16ec);
+                    MainWindow.TopMostMessageBox.Show(sMessage, this.strTitle);
                 }
                 // Explorer is opened only when the output folder exists. The path is quoted so
                 // that folder names with spaces stay one argument.
@@ -205,14 +205,14 @@ namespace MBOXConverterWizard
                     try
                     {
 
-                        if (c213f5ccf5adf6c42c9611e6d6f7f9503) break;
+                        if (isCancelled) break;
 
                         string strMboxName = string.Empty;
                         int iPos = srcMboxFiles[i].ToString().LastIndexOf('\\');
                         if (iPos != -1)
                         {
                             strMboxName = srcMboxFiles[i].ToString().Substring(iPos + 1);
-                            c1faef9c58422ce199f3a160259073d6d = strMboxName;
+                            strFileName = strMboxName;
                             iPos = strMboxName.ToString().LastIndexOf('.');
                             if (iPos != -1) strMboxName = strMboxName.ToString().Substring(0, iPos);
                         }
@@ -233,11 +233,11 @@ namespace MBOXConverterWizard
                 }
                 // The shared writer is disposed once, after all mailboxes, instead of once per
                 // mailbox.
-                if (ca8d3a34ca777664caf6d44fab13b4809 != null) ca8d3a34ca777664caf6d44fab13b4809.Dispose();
+                if (mboxWriter != null) mboxWriter.Dispose();
 
                 string sMessage;
 
-                if (c213f5ccf5adf6c42c9611e6d6f7f9503)
+                if (isCancelled)
                     sMessage = "Successfully finished splitting selected mailboxes into EML files.";
                 else
                     sMessage = "Successfully finished exporting selected mailboxes to Microsoft Exchange / Outlook.";
@@ -245,13 +245,13 @@ namespace MBOXConverterWizard
                 sMessage += "\n\nYou will find an index file in the folder: " + c731503abdf97ead1d4ce93bfe5ea75c4.Text.Trim();
                 string sTargetDirectory = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
                 Utils_CleanupMessageIndexFiles();
-                DialogResult resMsg = TopMostMessageBox.Show(sMessage, c1510350c585df10be3e0234c7c3b16ec);
+                DialogResult resMsg = TopMostMessageBox.Show(sMessage, strTitle);
 
                 if (this.c5c12cbb0ac42a9bc98c14bb5f86d732a)
                 {
                     sMessage = "Your results will now be packaged into a zip file.\nAn email client may launch, with the zip file as an attachment. Please send the" +
                                         "email to generate a new case at the support desk.\nClick the OK button to proceed.";
-                    MainWindow.TopMostMessageBox.Show(sMessage, this.c1510350c585df10be3e0234c7c3b16ec);
+                    MainWindow.TopMostMessageBox.Show(sMessage, this.strTitle);
                 }
                 if (System.IO.Directory.Exists(sTargetDirectory))
                 {
@@ -278,14 +278,14 @@ namespace MBOXConverterWizard
                     try
                     {
 
-                        if (c213f5ccf5adf6c42c9611e6d6f7f9503) break;
+                        if (isCancelled) break;
 
                         string strMboxName = string.Empty;
                         int iPos = srcMboxFiles[i].ToString().LastIndexOf('\\');
                         if (iPos != -1)
                         {
                             strMboxName = srcMboxFiles[i].ToString().Substring(iPos + 1);
-                            c1faef9c58422ce199f3a160259073d6d = strMboxName;
+                            strFileName = strMboxName;
                             iPos = strMboxName.ToString().LastIndexOf('.');
                             if (iPos != -1) strMboxName = strMboxName.ToString().Substring(0, iPos);
                         }
@@ -361,7 +361,7 @@ namespace MBOXConverterWizard
                 }
                 string sMessage;
 
-                if (c213f5ccf5adf6c42c9611e6d6f7f9503)
+                if (isCancelled)
                     sMessage = "Successfully finished splitting selected mailboxes into EML files.";
                 else
                     sMessage = "Successfully finished exporting selected mailboxes to Microsoft Exchange / Outlook.";
@@ -369,12 +369,12 @@ namespace MBOXConverterWizard
                 sMessage += "\n\nYou will find an index file in the folder: " + c731503abdf97ead1d4ce93bfe5ea75c4.Text.Trim();
                 string sTargetDirectory = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
                 Utils_CleanupMessageIndexFiles();
-                System.Windows.Forms.DialogResult resMsg = TopMostMessageBox.Show(sMessage, c1510350c585df10be3e0234c7c3b16ec);
+                System.Windows.Forms.DialogResult resMsg = TopMostMessageBox.Show(sMessage, strTitle);
                 if (this.c5c12cbb0ac42a9bc98c14bb5f86d732a)
                 {
                     sMessage = "Your results will now be packaged into a zip file.\nAn email client may launch, with the zip file as an attachment. Please send the" +
                                            "email to generate a new case at the support desk.\nClick the OK button to proceed.";
-                    MainWindow.TopMostMessageBox.Show(sMessage, this.c1510350c585df10be3e0234c7c3b16ec);
+                    MainWindow.TopMostMessageBox.Show(sMessage, this.strTitle);
                 }
                 if (System.IO.Directory.Exists(sTargetDirectory))
                 {
@@ -403,7 +403,7 @@ namespace MBOXConverterWizard
                 {
                     try
                     {
-                        if (c213f5ccf5adf6c42c9611e6d6f7f9503) break;
+                        if (isCancelled) break;
 
                         string sZLibTargetDirectory = string.Empty;
                         iPos = srcMboxFiles[i].ToString().LastIndexOf('\\');
@@ -427,12 +427,12 @@ namespace MBOXConverterWizard
                                 cf8d85c29a337c91c74460496681b812e = c731503abdf97ead1d4ce93bfe5ea75c4.Text + '\\' + sCurrentDirStruct;
                                 if (!System.IO.File.Exists(cf8d85c29a337c91c74460496681b812e))
                                 {
-                                    if (ca8d3a34ca777664caf6d44fab13b4809 != null)
+                                    if (mboxWriter != null)
                                     {
-                                        ca8d3a34ca777664caf6d44fab13b4809.Dispose();
-                                        ca8d3a34ca777664caf6d44fab13b4809 = null;
+                                        mboxWriter.Dispose();
+                                        mboxWriter = null;
                                     }
-                                    ca8d3a34ca777664caf6d44fab13b4809 = new Aspose.Email.Storage.Mbox.MboxrdStorageWriter(cf8d85c29a337c91c74460496681b812e, false);
+                                    mboxWriter = new Aspose.Email.Storage.Mbox.MboxrdStorageWriter(cf8d85c29a337c91c74460496681b812e, false);
 
                                 }
                             }
@@ -449,13 +449,13 @@ namespace MBOXConverterWizard
                         // Closes the per-mailbox writer so its file is complete before the next
                         // mailbox starts. If no writer was opened for this mailbox, the exception
                         // is swallowed by the catch below and the loop moves on.
-                        ca8d3a34ca777664caf6d44fab13b4809.Dispose();
+                        mboxWriter.Dispose();
                     }
                     catch { }
                 }
 
                 string sMessage;
-                if (c213f5ccf5adf6c42c9611e6d6f7f9503)
+                if (isCancelled)
                     sMessage = "Successfully finished splitting selected mailboxes into EML files.";
                 else
                     sMessage = "Successfully finished exporting selected mailboxes to Microsoft Exchange / Outlook.";
@@ -466,12 +466,12 @@ namespace MBOXConverterWizard
                 sMessage += "\n\nYou will find the files in folder: " + sPath;
                 string sTargetDirectory = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
                 Utils_CleanupMessageIndexFiles();
-                System.Windows.Forms.DialogResult resMsg = TopMostMessageBox.Show(sMessage, this.c1510350c585df10be3e0234c7c3b16ec);
+                System.Windows.Forms.DialogResult resMsg = TopMostMessageBox.Show(sMessage, this.strTitle);
                 if (this.c5c12cbb0ac42a9bc98c14bb5f86d732a)
                 {
                     sMessage = "Your results will now be packaged into a zip file.\nAn email client may launch, with the zip file as an attachment. Please send the" +
                                            "email to generate a new case at the support desk.\nClick the OK button to proceed.";
-                    resMsg = MainWindow.TopMostMessageBox.Show(sMessage, this.c1510350c585df10be3e0234c7c3b16ec);
+                    resMsg = MainWindow.TopMostMessageBox.Show(sMessage, this.strTitle);
                 }
                 if (System.IO.Directory.Exists(sTargetDirectory))
                 {
@@ -516,25 +516,25 @@ namespace MBOXConverterWizard
                 // A non-null worker means a conversion is running. The worker is suspended while
                 // the warning is shown and resumed afterwards, and the close is always cancelled
                 // in this case.
-                if (this.c248505e56b766093497d81ab4d5a11c5 != null)
+                if (this.conversionThread != null)
                 {
                     // suspend
-                    if (c248505e56b766093497d81ab4d5a11c5 != null)
-                        c248505e56b766093497d81ab4d5a11c5.Suspend();
+                    if (conversionThread != null)
+                        conversionThread.Suspend();
                     sMessage = "Execution of Splitting process is already in progress, please wait for the execution to finish.";
                     buttons = MessageBoxButtons.OK;
-                    result = MessageBox.Show(sMessage, this.c1510350c585df10be3e0234c7c3b16ec, buttons, MessageBoxIcon.Warning);
+                    result = MessageBox.Show(sMessage, this.strTitle, buttons, MessageBoxIcon.Warning);
 
                     // resume
-                    if (c248505e56b766093497d81ab4d5a11c5 != null)
-                        c248505e56b766093497d81ab4d5a11c5.Resume();
+                    if (conversionThread != null)
+                        conversionThread.Resume();
                     e.Cancel = true;
                 }
                 else
                 {
                     sMessage = "Are you sure you want to exit?";
                     buttons = MessageBoxButtons.YesNo;
-                    result = MessageBox.Show(sMessage, this.c1510350c585df10be3e0234c7c3b16ec, buttons, MessageBoxIcon.Question);
+                    result = MessageBox.Show(sMessage, this.strTitle, buttons, MessageBoxIcon.Question);
                     if (result == DialogResult.Yes)
                     {
                         // After the user confirms exit, every running process whose name contains
@@ -569,7 +569,7 @@ namespace MBOXConverterWizard
 
         private void MainWindow_Load(object sender, System.EventArgs e)
         {
-
+            CheckLicences();
         }
 
         private void label1_Click(object sender, System.EventArgs e)
@@ -603,22 +603,22 @@ namespace MBOXConverterWizard
             // The first call, on an empty tree, adds a root node and selects it. Later calls add a
             // child under the given node. Either way the new node is kept in the field, which
             // becomes the parent for the next level.
-            if (c46e90b58824396833ba0cc1430ba8868.Nodes.Count == 0)
+            if (tvTreePS.Nodes.Count == 0)
             {
-                this.c6d279759d6e4d1db7f14d52fad72b65c = c46e90b58824396833ba0cc1430ba8868.Nodes.Add(strSource, strSource, iImage, yImage);
-                c46e90b58824396833ba0cc1430ba8868.SelectedNode = c46e90b58824396833ba0cc1430ba8868.Nodes[0];
-                c46e90b58824396833ba0cc1430ba8868.Focus();
+                this.c6d279759d6e4d1db7f14d52fad72b65c = tvTreePS.Nodes.Add(strSource, strSource, iImage, yImage);
+                tvTreePS.SelectedNode = tvTreePS.Nodes[0];
+                tvTreePS.Focus();
             }
             else
             {
                 this.c6d279759d6e4d1db7f14d52fad72b65c = treeNodes.Nodes.Add(strSource, strSource, iImage, yImage);
             }
 
-            c46e90b58824396833ba0cc1430ba8868.ExpandAll();
+            tvTreePS.ExpandAll();
         }
 
         /// <summary>
-        /// Lists .ost and .pst files first, then the subdirectories that contain such files
+        /// Lists .mbox files first, then the subdirectories that contain such files
         /// somewhere beneath them, recursing into each one. This runs off the UI thread, so all
         /// tree changes go through Invoke.
         /// </summary>
@@ -641,21 +641,21 @@ namespace MBOXConverterWizard
 
                     // The cancel flag is checked only while scanning files at each level. The
                     // directory loop does not check it.
-                    if (c8fe301560e8064970f31744a8b63c7e7) break;
+                    if (isStopped) break;
 
                     strCouldBeFileOrDirectory = FilesInAddonEXPORTDirectory[iFiles];
 
-                    // The extension test ignores case, so ".PST" matches as well.
-                    if (strCouldBeFileOrDirectory.ToLower().EndsWith(".ost") || strCouldBeFileOrDirectory.ToLower().EndsWith(".pst"))
+                    // The extension test ignores case, so ".MBOX" matches as well.
+                    if (strCouldBeFileOrDirectory.ToLower().EndsWith(".mbox"))
                     {
                         string sFileName = string.Empty;
-                        int iPos = strCouldBeFileOrDirectory.ToString().LastIndexOf('\\');
+                        int iPos = strCouldBeFileOrDirectory.ToString().LastIndexOf(System.IO.Path.DirectorySeparatorChar);
                         if (iPos != -1)
                         {
                             sFileName = strCouldBeFileOrDirectory.ToString().Substring(iPos + 1);
                         }
-                        // Store files use images 19 and 20, while folders use image 6.
-                        this.c46e90b58824396833ba0cc1430ba8868.Invoke(new Add(Add1), new object[] {wtnParent, sFileName, 19, 20 });
+                        // Mailbox files use images 19 and 20, while folders use image 6.
+                        this.tvTreePS.Invoke(new Add(Add1), new object[] {wtnParent, sFileName, 19, 20 });
                     }
 
                 }
@@ -670,13 +670,13 @@ namespace MBOXConverterWizard
                 {
                     strCouldBeFileOrDirectory = DirsInAddonDirectory[iDirs];
                     string dirName = string.Empty;
-                    int iPos = strCouldBeFileOrDirectory.ToString().LastIndexOf('\\');
+                    int iPos = strCouldBeFileOrDirectory.ToString().LastIndexOf(System.IO.Path.DirectorySeparatorChar);
                     if (iPos != -1)
                     {
                         dirName = strCouldBeFileOrDirectory.ToString().Substring(iPos + 1);
                     }
-                    // Searches the whole subtree so that a directory is listed only when a .ost or
-                    // .pst file exists somewhere beneath it. Empty branches are never shown.
+                    // Searches the whole subtree so that a directory is listed only when a .mbox
+                    // file exists somewhere beneath it. Empty branches are never shown.
                     string[] FilesInDirectory = System.IO.Directory.GetFiles(strCouldBeFileOrDirectory, "*", System.IO.SearchOption.AllDirectories);
 
                     if (FilesInDirectory.Length > 0)
@@ -685,17 +685,17 @@ namespace MBOXConverterWizard
                         for (int iDir = 0; iDir < FilesInDirectory.Length; iDir++)
                         {
                             string strCouldBeFile = FilesInDirectory[iDir];
-                            if (strCouldBeFile.ToLower().EndsWith(".ost") || strCouldBeFile.ToLower().EndsWith(".pst"))
+                            if (strCouldBeFile.ToLower().EndsWith(".mbox"))
                             {
                                 bHasPstOrOst = true;
                                 break;
                             }
                         }
                         // A directory is added and then descended into only when it contains at
-                        // least one store file.
+                        // least one mailbox file.
                         if (bHasPstOrOst)
                         {
-                            this.c46e90b58824396833ba0cc1430ba8868.Invoke(new Add(Add1), new object[] {
+                            this.tvTreePS.Invoke(new Add(Add1), new object[] {
 																									  wtnParent, dirName, 6, 6 });
                             // Recursion depends on Add1 having just stored the new node in the
                             // field. Invoke is synchronous, so the field is set before this call

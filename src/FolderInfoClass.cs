@@ -1,0 +1,9 @@
+namespace MBOXConverterWizard
+{
+    /// <summary>
+    /// An entry of MainWindow's folder list.
+    /// </summary>
+    public class FolderInfoClass
+    {
+    }
+}

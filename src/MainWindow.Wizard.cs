@@ -1,0 +1,338 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using Aspose.Email.Clients.Exchange.WebService;
+using Aspose.Email.Mapi;
+using Aspose.Email.Storage.Pst;
+using Aspose.Email.Storage.Mbox;
+
+namespace MBOXConverterWizard
+{
+    public partial class MainWindow
+    {
+        /// <summary>
+        /// The folder that mail clients keep beside an mbox file for its sub-mailboxes.
+        /// </summary>
+        private const string c_AssortedZLibExtension = ".sbd";
+
+        private delegate void ShowHelper(int nTb);
+        public delegate void Add(TreeNode treeNodes, string strSource, int iImage, int yImage);
+
+        /// <summary>The node Add1 added last.</summary>
+        private TreeNode c6d279759d6e4d1db7f14d52fad72b65c;
+        /// <summary>Set when a message failed and was written to the log; reset when a run starts.</summary>
+        private bool c5c12cbb0ac42a9bc98c14bb5f86d732a = false;
+        /// <summary>The Notes document being written.</summary>
+        private Domino.NotesDocument c11f5f1bde17f7d7f6b53e2806d61aded;
+        /// <summary>The NSF link file path.</summary>
+        private string c43388909f95795130c3bc536decb7178 = string.Empty;
+        /// <summary>The mbox file of the Exchange run.</summary>
+        private string cd365d0584477fdcfb9a918bb5b37bc1e = string.Empty;
+        /// <summary>The output mbox file of the MBOX export.</summary>
+        private string cf8d85c29a337c91c74460496681b812e = string.Empty;
+        /// <summary>Reset before an archive is written.</summary>
+        private int cfb8072c9361460544420f25c261391d0 = 0;
+        /// <summary>Arguments for the documentation viewer.</summary>
+        private string c90eda106920f7e1284f37305c251c81f = null;
+        /// <summary>index.txt of the output folder, open while EML files are written.</summary>
+        private StreamWriter indexWriter = null;
+
+        /// <summary>
+        /// Message boxes shown over all windows; they may be shown from the conversion thread.
+        /// </summary>
+        public static class TopMostMessageBox
+        {
+            public static DialogResult Show(string text, string caption)
+            {
+                return Show(text, caption, MessageBoxButtons.OK);
+            }
+
+            public static DialogResult Show(string text, string caption, MessageBoxButtons buttons)
+            {
+                using (Form topMostOwner = new Form())
+                {
+                    topMostOwner.TopMost = true;
+                    return MessageBox.Show(topMostOwner, text, caption, buttons);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Picks the source folder, then lists its mailboxes in the tree on the loading thread and
+        /// moves to step 3. A cancelled dialog changes nothing.
+        /// </summary>
+        private void btnBrowse_Click(object sender, EventArgs e)
+        {
+            folderBrowserDialog1.SelectedPath = txtDominoFilePath.Text;
+            if (folderBrowserDialog1.ShowDialog() != DialogResult.OK)
+                return;
+            strSourceDirectory = folderBrowserDialog1.SelectedPath;
+            txtDominoFilePath.Text = strSourceDirectory;
+            tvTreePS.Nodes.Clear();
+            loadThread = new Thread(LoadSourceTree);
+            loadThread.Start();
+        }
+
+        private void LoadSourceTree()
+        {
+            tvTreePS.Invoke(new Add(Add1), new object[] { null, strSourceDirectory, 6, 6 });
+            rootNode = c6d279759d6e4d1db7f14d52fad72b65c;
+            PopulateTreeView1(strSourceDirectory, rootNode);
+            ShowContent(3);
+        }
+
+        private void btnNext_Click(object sender, EventArgs e)
+        {
+            nCurrentTab = 4;
+            ShowContent(nCurrentTab);
+        }
+
+        /// <summary>
+        /// Gathers the run's files: every mailbox in the tree that is checked or lies under a
+        /// checked folder.
+        /// </summary>
+        private void LoadSelectedPath()
+        {
+            ListSelectedPath = new List<string>();
+            srcMboxFiles.Clear();
+            foreach (TreeNode node in tvTreePS.Nodes)
+                AddSelectedPath(node, false);
+        }
+
+        private void AddSelectedPath(TreeNode node, bool isParentChecked)
+        {
+            bool isChecked = isParentChecked || node.Checked;
+            // Mailboxes are the leaves below the root; a folder is listed only with a mailbox in it.
+            if (isChecked && node.Parent != null && node.Nodes.Count == 0)
+            {
+                ListSelectedPath.Add(node.FullPath);
+                srcMboxFiles.Add(node.FullPath);
+            }
+            foreach (TreeNode child in node.Nodes)
+                AddSelectedPath(child, isChecked);
+        }
+
+        private void btnBrowseOutput_Click(object sender, EventArgs e)
+        {
+            if (comboBox1.SelectedIndex == 0)
+            {
+                saveFileDialog1.FileName = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
+                if (saveFileDialog1.ShowDialog() == DialogResult.OK)
+                    c731503abdf97ead1d4ce93bfe5ea75c4.Text = saveFileDialog1.FileName;
+            }
+            else
+            {
+                folderBrowserDialog1.SelectedPath = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
+                if (folderBrowserDialog1.ShowDialog() == DialogResult.OK)
+                    c731503abdf97ead1d4ce93bfe5ea75c4.Text = folderBrowserDialog1.SelectedPath;
+            }
+        }
+
+        /// <summary>
+        /// Starts the conversion chosen in comboBox1 on conversionThread; while a run is going the
+        /// same button stops it between files.
+        /// </summary>
+        private void btnStart_Click(object sender, EventArgs e)
+        {
+            if (isRunning)
+            {
+                isCancelled = true;
+                return;
+            }
+            string strMissing = null;
+            if (c731503abdf97ead1d4ce93bfe5ea75c4.Text.Trim().Length == 0)
+                strMissing = "Please choose the output location.";
+            else if (srcMboxFiles.Count == 0)
+                strMissing = "Please select at least one mailbox.";
+            if (strMissing != null)
+            {
+                TopMostMessageBox.Show(strMissing, strTitle);
+                return;
+            }
+            isCancelled = false;
+            c5c12cbb0ac42a9bc98c14bb5f86d732a = false;
+            messageCount = 0;
+            errorCount = 0;
+            strLogPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ConversionLog.txt");
+            if (comboBox1.SelectedIndex == 2)
+            {
+                try
+                {
+                    Client = EWSClient.GetEWSClient(textBox1.Text, textBox2.Text, textBox3.Text);
+                    mailboxInfo = Client.GetMailboxInfo();
+                }
+                catch (Exception ex)
+                {
+                    TopMostMessageBox.Show(ex.Message, strTitle);
+                    return;
+                }
+            }
+            ThreadStart[] conversions = { ConvertMBoxToPstOrOst, ConvertMBoxToLotusNotesOne, ConvertMBoxToExchangeOne,
+                ConvertMBoxToMailDirOne, SplitSelectedMailboxes, SplitSelectedMailboxesExport,
+                SplitSelectedMailboxesSubFolder, SplitSelectedMailboxesAllmessagesInBase };
+            ThreadStart conversion = conversions[comboBox1.SelectedIndex];
+            isRunning = true;
+            btnStart.Text = "Stop";
+            progressBar1.Style = ProgressBarStyle.Marquee;
+            conversionThread = new Thread(delegate ()
+            {
+                conversion();
+                ResetFields();
+            });
+            conversionThread.Start();
+        }
+
+        /// <summary>
+        /// Makes the form ready for another run. The failure flag is left for the caller to read.
+        /// </summary>
+        private void ResetFields()
+        {
+            if (InvokeRequired)
+            {
+                Invoke(new MethodInvoker(ResetFields));
+                return;
+            }
+            c731503abdf97ead1d4ce93bfe5ea75c4.Text = string.Empty;
+            c63b3da79c4bb00ceab4345cbaca4ccdd.Text = string.Empty;
+            progressBar1.Style = ProgressBarStyle.Blocks;
+            messageCount = 0;
+            errorCount = 0;
+            folderCount = 0;
+            conversionThread = null;
+            isRunning = false;
+            btnStart.Text = Resources.Start;
+        }
+
+        /// <summary>-1 and -2 mark the start and the end of the archive step; else n messages are converted.</summary>
+        private void ShowProgress(int n)
+        {
+            if (n == -1)
+                ShowStatus("Creating archive ...");
+            else if (n == -2)
+                ShowStatus("Archive created");
+            else
+                ShowStatus(n + " messages converted");
+        }
+
+        private void ShowNotesProgress(int n)
+        {
+            if (n == -1)
+                ShowStatus("Starting Lotus Notes ...");
+            else
+                ShowProgress(n);
+        }
+
+        private void ShowStatus(string strStatus)
+        {
+            if (InvokeRequired)
+                Invoke(new MethodInvoker(delegate { ShowStatus(strStatus); }));
+            else
+                c63b3da79c4bb00ceab4345cbaca4ccdd.Text = strStatus;
+        }
+
+        /// <summary>
+        /// Reads every message of the mailbox and writes it as nMode says: 0 into the PST folder,
+        /// 3, 4 and 8 as EML files in strTarget listed in index.txt, 9 into the Maildir strTarget,
+        /// 10 as a Notes document in folder strName, 11 into the Exchange folder, 12 into the
+        /// output mbox. A message that fails is written to the log and the next one goes on.
+        /// </summary>
+        private void ReadFolderStructure(int nMode, MboxrdStorageReader reader, FolderInfo folder, string strTarget, string strMboxPath, string strName)
+        {
+            if (nMode == 9)
+            {
+                Directory.CreateDirectory(strTarget + "\\new");
+                Directory.CreateDirectory(strTarget + "\\tmp");
+                strTarget = Directory.CreateDirectory(strTarget + "\\cur").FullName;
+            }
+            Aspose.Email.MailMessage msg;
+            while ((msg = reader.ReadNextMessage()) != null)
+            {
+                messageCount++;
+                string strEml = GetDirFromMboxFileName(strFileName) + "_" + messageCount + ".eml";
+                try
+                {
+                    switch (nMode)
+                    {
+                        case 0:
+                            folder.AddMessage(MapiMessage.FromMailMessage(msg));
+                            break;
+                        case 3:
+                        case 4:
+                        case 8:
+                            msg.Save(strTarget + "\\" + strEml);
+                            if (indexWriter == null)
+                                indexWriter = new StreamWriter(c731503abdf97ead1d4ce93bfe5ea75c4.Text + "\\index.txt");
+                            indexWriter.WriteLine(strEml + "\t" + msg.Date + "\t" + msg.From + "\t" + msg.Subject);
+                            break;
+                        case 9:
+                            msg.Save(strTarget + "\\" + strEml);
+                            break;
+                        case 10:
+                            c11f5f1bde17f7d7f6b53e2806d61aded = targetDatabase.CreateDocument();
+                            c11f5f1bde17f7d7f6b53e2806d61aded.ReplaceItemValue("Form", "Memo");
+                            c11f5f1bde17f7d7f6b53e2806d61aded.ReplaceItemValue("Subject", msg.Subject);
+                            c11f5f1bde17f7d7f6b53e2806d61aded.ReplaceItemValue("From", msg.From);
+                            c11f5f1bde17f7d7f6b53e2806d61aded.ReplaceItemValue("SendTo", msg.To);
+                            c11f5f1bde17f7d7f6b53e2806d61aded.ReplaceItemValue("PostedDate", msg.Date);
+                            c11f5f1bde17f7d7f6b53e2806d61aded.ReplaceItemValue("Body", msg.Body);
+                            c11f5f1bde17f7d7f6b53e2806d61aded.Save(true, false);
+                            c11f5f1bde17f7d7f6b53e2806d61aded.PutInFolder(strName);
+                            break;
+                        case 11:
+                            Client.AppendMessage(currentFolderInfo.Uri, msg);
+                            break;
+                        case 12:
+                            mboxWriter.WriteMessage(msg);
+                            break;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    errorCount++;
+                    c5c12cbb0ac42a9bc98c14bb5f86d732a = true;
+                    File.AppendAllText(strLogPath, DateTime.Now + "\t" + strMboxPath + "\tmessage " + messageCount + "\t" + ex.Message + Environment.NewLine);
+                }
+                ShowProgress(messageCount);
+            }
+        }
+
+        /// <summary>Closes index.txt, so the output folder is in its final state.</summary>
+        private void Utils_CleanupMessageIndexFiles()
+        {
+            if (indexWriter != null)
+            {
+                indexWriter.Dispose();
+                indexWriter = null;
+            }
+        }
+
+        /// <summary>Records which documentation file was opened.</summary>
+        private bool WriteRegistryValue_1()
+        {
+            return WriteDocumentationValue("DocumentationPath", Directory.GetCurrentDirectory() + "\\MboxDocs.pdf");
+        }
+
+        /// <summary>Records when the documentation was last opened.</summary>
+        private bool WriteRegistryValue()
+        {
+            return WriteDocumentationValue("DocumentationOpened", DateTime.Now.ToString("s"));
+        }
+
+        private bool WriteDocumentationValue(string strName, string strValue)
+        {
+            try
+            {
+                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\MBOXConverterWizard"))
+                    key.SetValue(strName, strValue);
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+    }
+}
