@@ -41,7 +41,8 @@ namespace MBOXConverterWizard
         private StreamWriter indexWriter = null;
 
         /// <summary>
-        /// Message boxes shown over all windows; they may be shown from the conversion thread.
+        /// Message boxes shown over all windows. Called from the conversion thread, the box is
+        /// shown on the main window's thread, as Mono's Windows Forms is not safe across threads.
         /// </summary>
         public static class TopMostMessageBox
         {
@@ -52,6 +53,9 @@ namespace MBOXConverterWizard
 
             public static DialogResult Show(string text, string caption, MessageBoxButtons buttons)
             {
+                Form mainWindow = Application.OpenForms.Count > 0 ? Application.OpenForms[0] : null;
+                if (mainWindow != null && mainWindow.InvokeRequired)
+                    return (DialogResult)mainWindow.Invoke(new Func<DialogResult>(delegate { return Show(text, caption, buttons); }));
                 using (Form topMostOwner = new Form())
                 {
                     topMostOwner.TopMost = true;
