@@ -6,6 +6,9 @@ using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
+// One window and its message boxes at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace MBOXConverterWizard.Tests
 {
     /// <summary>
@@ -19,19 +22,35 @@ namespace MBOXConverterWizard.Tests
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "wizard-" + Guid.NewGuid().ToString("N"));
         public MainWindow Form;
 
+        /// <summary>One UI thread serves every test: Mono's Windows Forms copes badly with many.</summary>
+        static readonly Control Host = StartUIThread();
+
+        static Control StartUIThread()
+        {
+            Control host = null;
+            ManualResetEvent started = new ManualResetEvent(false);
+            Thread ui = new Thread(() =>
+            {
+                host = new Control();
+                host.CreateControl();
+                started.Set();
+                Application.Run();
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.IsBackground = true;
+            ui.Start();
+            started.WaitOne();
+            return host;
+        }
+
         public Wizard()
         {
             Directory.CreateDirectory(Dir);
-            ManualResetEvent shown = new ManualResetEvent(false);
-            Thread ui = new Thread(() =>
+            Host.Invoke((MethodInvoker)(() =>
             {
                 Form = new MainWindow();
-                Form.Shown += (s, e) => shown.Set();
-                Application.Run(Form);
-            });
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.Start();
-            Assert.True(shown.WaitOne(30000), "the window did not open");
+                Form.Show();
+            }));
         }
 
         public object this[string field]
@@ -89,6 +108,7 @@ namespace MBOXConverterWizard.Tests
         public void SelectSource(string source, params string[] check)
         {
             this["strSourceDirectory"] = source;
+            UI<object>(() => { ((TreeView)this["tvTreePS"]).Nodes.Clear(); return null; });
             typeof(MainWindow).GetMethod("LoadSourceTree", Members).Invoke(Form, null);
             UI<object>(() =>
             {
@@ -116,6 +136,8 @@ namespace MBOXConverterWizard.Tests
             {
                 ((ComboBox)this["comboBox1"]).SelectedIndex = format;
                 ((TextBox)this["c731503abdf97ead1d4ce93bfe5ea75c4"]).Text = output;
+                // A click gives the button the focus.
+                ((Button)this["btnStart"]).Focus();
                 typeof(MainWindow).GetMethod("btnStart_Click", Members).Invoke(Form, new object[] { null, EventArgs.Empty });
                 return (Thread)typeof(MainWindow).GetField("conversionThread", Members).GetValue(Form);
             });
@@ -150,6 +172,9 @@ namespace MBOXConverterWizard.Tests
         public void Dispose()
         {
             Form.Invoke((MethodInvoker)(() => Form.Dispose()));
+            // Finalizers of the window's fonts run now, while no window is drawn.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
             try { Directory.Delete(Dir, true); } catch (IOException) { }
         }
     }
