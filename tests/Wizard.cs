@@ -12,7 +12,7 @@ using Xunit;
 namespace MBOXConverterWizard.Tests
 {
     /// <summary>
-    /// The real MainWindow on a UI thread of its own, driven as the program drives it: its
+    /// The real MainWindow on the tests' UI thread, driven as the program drives it: its
     /// handlers and private members are reached through reflection, its message boxes are read
     /// and closed from the test thread.
     /// </summary>
