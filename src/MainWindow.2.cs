@@ -105,13 +105,13 @@ namespace MBOXConverterWizard
                             else
                             {
                                 string strFolderPath = strRemoveRoot;
-                                // When the last folder already exists, strWork is not extended, so
-                                // messages land one level higher than they do for a fresh folder.
                                 if (Directory.Exists(strWork + '\\' + strFolderPath) == false)
                                 {
                                     strWork = strWork + '\\' + strFolderPath;
                                     DirectoryInfo dir = Directory.CreateDirectory(strWork);
                                 }
+                                else
+                                    strWork = strWork + '\\' + strFolderPath;
                                 break;
                             }
                         }

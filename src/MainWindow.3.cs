@@ -134,6 +134,7 @@ namespace MBOXConverterWizard
                                         sTargetSubDirectory = sTargetSubDirectory + '\\' + sDirName;
                                         System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(sTargetSubDirectory);
                                     }
+                                    else sTargetSubDirectory = sTargetSubDirectory + '\\' + sDirName;
 
                                     break;
                                 }
@@ -343,6 +344,7 @@ namespace MBOXConverterWizard
                                         sTargetSubDirectory = sTargetSubDirectory + '\\' + sDirName;
                                         System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(sTargetSubDirectory);
                                     }
+                                    else sTargetSubDirectory = sTargetSubDirectory + '\\' + sDirName;
 
                                     break;
                                 }

@@ -35,6 +35,8 @@ namespace MBOXConverterWizard.Tests
         {
             using (Wizard wizard = Selected(out string output))
             {
+                // A mailbox folder left by an earlier run is filled as a new one is.
+                Directory.CreateDirectory(Path.Combine(output, "a.mbox"));
                 Assert.Contains(Wizard.Finish(wizard.Start(format, output)), text => text.Contains("index file"));
                 AssertMessage(Path.Combine(output, "a.mbox/a_1.eml"), "one");
                 AssertMessage(Path.Combine(output, "a.mbox/a_2.eml"), "two");
@@ -125,6 +127,7 @@ namespace MBOXConverterWizard.Tests
         {
             using (Wizard wizard = Selected(out string output))
             {
+                Directory.CreateDirectory(Path.Combine(output, "a.mbox"));
                 Assert.StartsWith("MBox Conversion Completed", Wizard.Finish(wizard.Start(3, output)).Single());
                 foreach (string folder in new[] { "cur", "new", "tmp" })
                     Assert.True(Directory.Exists(Path.Combine(output, "a.mbox", folder)));
