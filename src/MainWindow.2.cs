@@ -117,16 +117,19 @@ namespace MBOXConverterWizard
                         }
                     }
 
-                    // The stream is passed to the reader and never closed on its own. It is
-                    // released only if reader.Dispose closes it. An exception before line 104
-                    // leaves the file open.
+                    // The stream is passed to the reader and closed by reader.Dispose, also when
+                    // reading fails.
                     FileStream f = new FileStream(srcMboxFiles[x].ToString(), FileMode.Open, FileAccess.Read);
                     MboxrdStorageReader reader = new MboxrdStorageReader(f, false);
-
-                    // Iterate through all top level folders
-                    ReadFolderStructure(9, reader, null, strWork, srcMboxFiles[x].ToString(), "");
-
-                    reader.Dispose();
+                    try
+                    {
+                        // Iterate through all top level folders
+                        ReadFolderStructure(9, reader, null, strWork, srcMboxFiles[x].ToString(), "");
+                    }
+                    finally
+                    {
+                        reader.Dispose();
+                    }
 
                     // Create Zip ball
                     try
@@ -171,7 +174,10 @@ namespace MBOXConverterWizard
                             }
                         }
                     }
-                    catch { }
+                    catch (Exception ex)
+                    {
+                        LogFailure(srcMboxFiles[x].ToString(), ex);
+                    }
                 }
                 string strMessage = string.Empty;
                 if (isCancelled == true)
@@ -284,11 +290,15 @@ namespace MBOXConverterWizard
                             // READ THE MBOX FILE
                             FileStream f = new FileStream(srcMboxFiles[x].ToString(), FileMode.Open, FileAccess.Read);
                             MboxrdStorageReader reader = new MboxrdStorageReader(f, false);
-
-                            // Iterate through all top level folders
-                            ReadFolderStructure(10, reader, null, "", srcMboxFiles[x].ToString(), strFodlerName);
-
-                            reader.Dispose();
+                            try
+                            {
+                                // Iterate through all top level folders
+                                ReadFolderStructure(10, reader, null, "", srcMboxFiles[x].ToString(), strFodlerName);
+                            }
+                            finally
+                            {
+                                reader.Dispose();
+                            }
                             targetDatabase = null;
                             c11f5f1bde17f7d7f6b53e2806d61aded = null;
                             dbDir = null;
@@ -377,11 +387,15 @@ namespace MBOXConverterWizard
                         // READ THE MBOX FILE
                         FileStream f = new FileStream(srcMboxFiles[x].ToString(), FileMode.Open, FileAccess.Read);
                         MboxrdStorageReader reader = new MboxrdStorageReader(f, false);
-
-                        // Iterate through all top level folders
-                        ReadFolderStructure(11, reader, null, "", srcMboxFiles[x].ToString(), "");
-
-                        reader.Dispose();
+                        try
+                        {
+                            // Iterate through all top level folders
+                            ReadFolderStructure(11, reader, null, "", srcMboxFiles[x].ToString(), "");
+                        }
+                        finally
+                        {
+                            reader.Dispose();
+                        }
                     }
                     catch (Exception ex)
                     {
@@ -496,14 +510,19 @@ namespace MBOXConverterWizard
                         // READ THE MBOX FILE
                         FileStream f = new FileStream(srcMboxFiles[x].ToString(), FileMode.Open, FileAccess.Read);
                         MboxrdStorageReader reader = new MboxrdStorageReader(f, false);
-
-                        // Iterate through all top level folders
-                        ReadFolderStructure(0, reader, newFolder, "", srcMboxFiles[x].ToString(), "");
-
-                        reader.Dispose();
+                        try
+                        {
+                            // Iterate through all top level folders
+                            ReadFolderStructure(0, reader, newFolder, "", srcMboxFiles[x].ToString(), "");
+                        }
+                        finally
+                        {
+                            reader.Dispose();
+                        }
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        LogFailure(srcMboxFiles[x].ToString(), ex);
                     }
                 }
                 // In per-file mode this disposes the last store only. Earlier stores were disposed

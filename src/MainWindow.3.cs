@@ -149,10 +149,19 @@ namespace MBOXConverterWizard
                         Aspose.Email.Storage.Mbox.MboxrdStorageReader mboxrdReader = new Aspose.Email.Storage.Mbox.MboxrdStorageReader(reader, false);
                         // The first argument selects how ReadFolderStructure writes messages. This
                         // path uses 8, and the other split methods use 4, 3 and 12.
-                        ReadFolderStructure(8, mboxrdReader, null, sTargetSubDirectory, srcMboxFiles[i].ToString(), string.Empty);
-                        mboxrdReader.Dispose();
+                        try
+                        {
+                            ReadFolderStructure(8, mboxrdReader, null, sTargetSubDirectory, srcMboxFiles[i].ToString(), string.Empty);
+                        }
+                        finally
+                        {
+                            mboxrdReader.Dispose();
+                        }
                     }
-                    catch { }
+                    catch (Exception ex)
+                    {
+                        LogFailure(srcMboxFiles[i].ToString(), ex);
+                    }
                 }
 
                 try
@@ -227,10 +236,19 @@ namespace MBOXConverterWizard
                         // We need to read from mailbox file
                         Aspose.Email.Storage.Mbox.MboxrdStorageReader mboxrdReader = new Aspose.Email.Storage.Mbox.MboxrdStorageReader(reader, false);
                         // Mode 4 passes the output folder unchanged for every mailbox.
-                        ReadFolderStructure(4, mboxrdReader, null, sTargetFolder, srcMboxFiles[i].ToString(), string.Empty);
-                        mboxrdReader.Dispose();
+                        try
+                        {
+                            ReadFolderStructure(4, mboxrdReader, null, sTargetFolder, srcMboxFiles[i].ToString(), string.Empty);
+                        }
+                        finally
+                        {
+                            mboxrdReader.Dispose();
+                        }
                     }
-                    catch { }
+                    catch (Exception ex)
+                    {
+                        LogFailure(srcMboxFiles[i].ToString(), ex);
+                    }
                 }
                 // The shared writer is disposed once, after all mailboxes, instead of once per
                 // mailbox.
@@ -356,10 +374,19 @@ namespace MBOXConverterWizard
                         // We need to read from mailbox file
                         Aspose.Email.Storage.Mbox.MboxrdStorageReader mboxrdReader = new Aspose.Email.Storage.Mbox.MboxrdStorageReader(reader, false);
                         // Mode 3 receives the per-mailbox folder built above.
-                        ReadFolderStructure(3, mboxrdReader, null, sTargetSubDirectory, srcMboxFiles[i].ToString(), string.Empty);
-                        mboxrdReader.Dispose();
+                        try
+                        {
+                            ReadFolderStructure(3, mboxrdReader, null, sTargetSubDirectory, srcMboxFiles[i].ToString(), string.Empty);
+                        }
+                        finally
+                        {
+                            mboxrdReader.Dispose();
+                        }
                     }
-                    catch { }
+                    catch (Exception ex)
+                    {
+                        LogFailure(srcMboxFiles[i].ToString(), ex);
+                    }
                 }
                 string sMessage;
 
@@ -446,14 +473,22 @@ namespace MBOXConverterWizard
                         Aspose.Email.Storage.Mbox.MboxrdStorageReader mboxrdReader = new Aspose.Email.Storage.Mbox.MboxrdStorageReader(reader, false);
                         // No target directory is passed here. Output goes through the writer field
                         // opened above.
-                        ReadFolderStructure(12, mboxrdReader, null, string.Empty, srcMboxFiles[i].ToString(), string.Empty);
-                        mboxrdReader.Dispose();
-                        // Closes the per-mailbox writer so its file is complete before the next
-                        // mailbox starts. If no writer was opened for this mailbox, the exception
-                        // is swallowed by the catch below and the loop moves on.
-                        mboxWriter.Dispose();
+                        try
+                        {
+                            ReadFolderStructure(12, mboxrdReader, null, string.Empty, srcMboxFiles[i].ToString(), string.Empty);
+                        }
+                        finally
+                        {
+                            mboxrdReader.Dispose();
+                            // Closes the per-mailbox writer so its file is complete before the
+                            // next mailbox starts.
+                            mboxWriter.Dispose();
+                        }
                     }
-                    catch { }
+                    catch (Exception ex)
+                    {
+                        LogFailure(srcMboxFiles[i].ToString(), ex);
+                    }
                 }
 
                 string sMessage;

@@ -295,12 +295,18 @@ namespace MBOXConverterWizard
                 }
                 catch (Exception ex)
                 {
-                    errorCount++;
-                    c5c12cbb0ac42a9bc98c14bb5f86d732a = true;
-                    File.AppendAllText(strLogPath, DateTime.Now + "\t" + strMboxPath + "\tmessage " + messageCount + "\t" + ex.Message + Environment.NewLine);
+                    LogFailure(strMboxPath + "\tmessage " + messageCount, ex);
                 }
                 ShowProgress(messageCount);
             }
+        }
+
+        /// <summary>Writes a failure to the log file; the run's closing message then points to it.</summary>
+        private void LogFailure(string strWhere, Exception ex)
+        {
+            errorCount++;
+            c5c12cbb0ac42a9bc98c14bb5f86d732a = true;
+            File.AppendAllText(strLogPath, DateTime.Now + "\t" + strWhere + "\t" + ex.Message + Environment.NewLine);
         }
 
         /// <summary>Closes index.txt, so the output folder is in its final state.</summary>

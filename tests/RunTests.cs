@@ -72,5 +72,31 @@ namespace MBOXConverterWizard.Tests
                 Assert.True((bool)wizard["c5c12cbb0ac42a9bc98c14bb5f86d732a"]);
             }
         }
+
+        [Theory]
+        [InlineData(0)]
+        [InlineData(4)]
+        [InlineData(5)]
+        [InlineData(6)]
+        [InlineData(7)]
+        public void MailboxThatCannotBeOpenedIsLogged(int format)
+        {
+            using (Wizard wizard = new Wizard())
+            {
+                string log = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ConversionLog.txt");
+                File.Delete(log);
+                wizard.Mbox("src/a.mbox", "one");
+                string gone = wizard.Mbox("src/b.mbox", "two");
+                string root = Path.Combine(wizard.Dir, "src");
+                wizard.SelectSource(root);
+                // b.mbox is gone by the time the run reaches it.
+                File.Delete(gone);
+                string output = Directory.CreateDirectory(Path.Combine(wizard.Dir, "out")).FullName;
+
+                Wizard.Finish(wizard.Start(format, format == 0 ? Path.Combine(output, "all.pst") : output));
+                Assert.Contains(root + @"\b.mbox", File.ReadAllText(log));
+                Assert.True((bool)wizard["c5c12cbb0ac42a9bc98c14bb5f86d732a"]);
+            }
+        }
     }
 }
