@@ -444,27 +444,23 @@ namespace MBOXConverterWizard
                             // "Inbox.mbox" followed by that extension.
                             sZLibTargetDirectory = c731503abdf97ead1d4ce93bfe5ea75c4.Text + '\\' + sCurrentDirStruct + c_AssortedZLibExtension;
                             System.IO.DirectoryInfo di;
-                            // A new writer is opened only when the mailbox folder did not exist
-                            // yet and no output file of that name exists. Any earlier writer is
+                            // A new writer is opened for every mailbox. Any earlier writer is
                             // disposed first, so at most one is open at a time.
                             if (!System.IO.Directory.Exists(sZLibTargetDirectory))
                             {
                                 di = System.IO.Directory.CreateDirectory(sZLibTargetDirectory);
-
-                                // The output mailbox takes the source file name and sits directly
-                                // in the output folder, beside the folder created above.
-                                cf8d85c29a337c91c74460496681b812e = c731503abdf97ead1d4ce93bfe5ea75c4.Text + '\\' + sCurrentDirStruct;
-                                if (!System.IO.File.Exists(cf8d85c29a337c91c74460496681b812e))
-                                {
-                                    if (mboxWriter != null)
-                                    {
-                                        mboxWriter.Dispose();
-                                        mboxWriter = null;
-                                    }
-                                    mboxWriter = new Aspose.Email.Storage.Mbox.MboxrdStorageWriter(cf8d85c29a337c91c74460496681b812e, false);
-
-                                }
                             }
+
+                            // The output mailbox takes the source file name and sits directly
+                            // in the output folder, beside the folder created above. An output
+                            // mailbox that exists already keeps its messages; these are appended.
+                            cf8d85c29a337c91c74460496681b812e = c731503abdf97ead1d4ce93bfe5ea75c4.Text + '\\' + sCurrentDirStruct;
+                            if (mboxWriter != null)
+                            {
+                                mboxWriter.Dispose();
+                                mboxWriter = null;
+                            }
+                            mboxWriter = new Aspose.Email.Storage.Mbox.MboxrdStorageWriter(new System.IO.FileStream(cf8d85c29a337c91c74460496681b812e, System.IO.FileMode.Append, System.IO.FileAccess.Write), false);
                         }
 
                         System.IO.FileStream reader = new System.IO.FileStream(srcMboxFiles[i].ToString(), System.IO.FileMode.Open, System.IO.FileAccess.Read);

@@ -125,10 +125,12 @@ namespace Aspose.Email.Storage.Mbox
     public class MboxrdStorageWriter : IDisposable
     {
         private readonly Stream stream;
+        private readonly bool leaveOpen;
 
-        public MboxrdStorageWriter(string fileName, bool leaveOpen)
+        public MboxrdStorageWriter(Stream stream, bool leaveOpen)
         {
-            stream = new FileStream(fileName, FileMode.Create, FileAccess.Write);
+            this.stream = stream;
+            this.leaveOpen = leaveOpen;
         }
 
         /// <summary>
@@ -174,7 +176,8 @@ namespace Aspose.Email.Storage.Mbox
 
         public void Dispose()
         {
-            stream.Dispose();
+            if (!leaveOpen)
+                stream.Dispose();
         }
     }
 }

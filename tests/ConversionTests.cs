@@ -67,6 +67,9 @@ namespace MBOXConverterWizard.Tests
         {
             using (Wizard wizard = Selected(out string output))
             {
+                // A mailbox folder left by an earlier run still gets its mailbox; an output mailbox that exists keeps its messages.
+                Directory.CreateDirectory(Path.Combine(output, "a.mbox.sbd"));
+                wizard.Mbox("out/b.mbox", "kept");
                 Wizard.Finish(wizard.Start(7, output));
                 Assert.True(Directory.Exists(Path.Combine(output, "a.mbox.sbd")));
                 using (MboxrdStorageReader reader = new MboxrdStorageReader(File.OpenRead(Path.Combine(output, "a.mbox")), false))
@@ -80,7 +83,9 @@ namespace MBOXConverterWizard.Tests
                     }
                     Assert.Null(reader.ReadNextMessage());
                 }
-                Assert.Contains(">From the start", File.ReadAllText(Path.Combine(output, "b.mbox")));
+                string b = File.ReadAllText(Path.Combine(output, "b.mbox"));
+                Assert.Contains(">From the start", b);
+                Assert.True(b.IndexOf("Subject: kept") >= 0 && b.IndexOf("Subject: kept") < b.IndexOf("Subject: three"));
             }
         }
 
