@@ -151,11 +151,6 @@ namespace MBOXConverterWizard
                             success = targz.AddDirRoot(strWork);
                             if (success == true)
                             {
-                                // This is a second extension strip. It removes a further suffix,
-                                // so "a.b.mbox" becomes "a".
-                                int index1 = srcFileName.LastIndexOf('.');
-                                if (index1 != -1)
-                                    srcFileName = srcFileName.Remove(index1, srcFileName.Length - index1);
                                 // This field is reset before each archive is written; its meaning
                                 // is not shown here.
                                 cfb8072c9361460544420f25c261391d0 = 0;
