@@ -617,9 +617,8 @@ namespace MBOXConverterWizard
             if (File.Exists(System.IO.Directory.GetCurrentDirectory() + "\\MboxDocs.pdf"))
             {
                 Process process = System.Diagnostics.Process.Start(System.IO.Directory.GetCurrentDirectory() + "\\MboxDocs.pdf", c90eda106920f7e1284f37305c251c81f);
-                // Blocks the UI thread until the viewer process exits. Only after that are the two
-                // registry values written.
-                process.WaitForExit();
+                // The viewer is left running (a viewer already open may take the file and leave no
+                // process); the two registry values are written once it is started.
                 bool flag = this.WriteRegistryValue_1();
                 bool flag1 = this.WriteRegistryValue();
             }
