@@ -175,9 +175,9 @@ namespace MBOXConverterWizard
                 string sMessage;
 
                 if (isCancelled)
-                    sMessage = "Successfully finished splitting selected mailboxes into EML files.";
+                    sMessage = "MBox Conversion Cancelled";
                 else
-                    sMessage = "Successfully finished exporting selected mailboxes to Microsoft Exchange / Outlook.";
+                    sMessage = "Successfully finished splitting selected mailboxes into EML files.";
 
                 sMessage += "\n\nYou will find an index file in the folder: " + c731503abdf97ead1d4ce93bfe5ea75c4.Text.Trim();
                 string sTargetDirectory = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
@@ -257,9 +257,9 @@ namespace MBOXConverterWizard
                 string sMessage;
 
                 if (isCancelled)
-                    sMessage = "Successfully finished splitting selected mailboxes into EML files.";
+                    sMessage = "MBox Conversion Cancelled";
                 else
-                    sMessage = "Successfully finished exporting selected mailboxes to Microsoft Exchange / Outlook.";
+                    sMessage = "Successfully finished splitting selected mailboxes into EML files.";
 
                 sMessage += "\n\nYou will find an index file in the folder: " + c731503abdf97ead1d4ce93bfe5ea75c4.Text.Trim();
                 string sTargetDirectory = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
@@ -391,9 +391,9 @@ namespace MBOXConverterWizard
                 string sMessage;
 
                 if (isCancelled)
-                    sMessage = "Successfully finished splitting selected mailboxes into EML files.";
+                    sMessage = "MBox Conversion Cancelled";
                 else
-                    sMessage = "Successfully finished exporting selected mailboxes to Microsoft Exchange / Outlook.";
+                    sMessage = "Successfully finished splitting selected mailboxes into EML files.";
 
                 sMessage += "\n\nYou will find an index file in the folder: " + c731503abdf97ead1d4ce93bfe5ea75c4.Text.Trim();
                 string sTargetDirectory = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
@@ -489,9 +489,9 @@ namespace MBOXConverterWizard
 
                 string sMessage;
                 if (isCancelled)
-                    sMessage = "Successfully finished splitting selected mailboxes into EML files.";
+                    sMessage = "MBox Conversion Cancelled";
                 else
-                    sMessage = "Successfully finished exporting selected mailboxes to Microsoft Exchange / Outlook.";
+                    sMessage = "Successfully finished splitting selected mailboxes into EML files.";
 
                 // The trimmed path is shown to the user, but the untrimmed text is used for the
                 // existence check and for Explorer.
