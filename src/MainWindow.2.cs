@@ -60,7 +60,7 @@ namespace MBOXConverterWizard
                         // step touches it.
                         try
                         {
-                            strWork = c731503abdf97ead1d4ce93bfe5ea75c4.Text + '\\' + strWork;
+                            strWork = txtOutput.Text + '\\' + strWork;
                             if (Directory.Exists(strWork) == false)
                             {
                                 DirectoryInfo dir = Directory.CreateDirectory(strWork);
@@ -69,7 +69,7 @@ namespace MBOXConverterWizard
                         catch { }
                     }
                     else
-                        strWork = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
+                        strWork = txtOutput.Text;
                     // This is the source path relative to the source root. For
                     // "C:\Mail\Archive\Work\Inbox.mbox" and root "C:\Mail\Archive" it is
                     // "Work\Inbox.mbox".
@@ -157,7 +157,7 @@ namespace MBOXConverterWizard
                                 // The archive goes straight into the output folder and not into
                                 // the working folder being archived, so it is never packed into
                                 // itself.
-                                string strTarFile = c731503abdf97ead1d4ce93bfe5ea75c4.Text + "\\" + srcFileName + "_PSTWizard" + ".tgz";
+                                string strTarFile = txtOutput.Text + "\\" + srcFileName + "_PSTWizard" + ".tgz";
                                 success = targz.WriteTarGz(strTarFile);
                                 if (success == true)
                                 {
@@ -180,16 +180,16 @@ namespace MBOXConverterWizard
                 else
                     strMessage = "MBox Conversion Completed\n\n";
 
-                strMessage = strMessage + "All converted messages may be found in " + c731503abdf97ead1d4ce93bfe5ea75c4.Text.Trim();
+                strMessage = strMessage + "All converted messages may be found in " + txtOutput.Text.Trim();
                 // Save the file directory path
-                string dirPath = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
+                string dirPath = txtOutput.Text;
                 // The output path is copied into dirPath before ResetFields, because the text box
                 // may be cleared by it and explorer is opened from the saved copy.
                 ResetFields();
                 DialogResult result = TopMostMessageBox.Show(strMessage, strTitle);
                 // This flag is read after ResetFields, so ResetFields must leave it unchanged or
                 // this second notice will never show.
-                if (c5c12cbb0ac42a9bc98c14bb5f86d732a == true)
+                if (isFailureLogged == true)
                 {
                     strMessage = "Please check the conversion log file for more details";
                     DialogResult resul = TopMostMessageBox.Show(strMessage, strTitle);
@@ -267,12 +267,12 @@ namespace MBOXConverterWizard
                         try
                         {
                             // GET MBOX FILE INFORMATION
-                            c11f5f1bde17f7d7f6b53e2806d61aded = null;
+                            notesDocument = null;
                             targetDatabase = null;
                             // These two paths are built for each mbox file, named after the source
                             // file, and placed in the output folder.
-                            c43388909f95795130c3bc536decb7178 = c731503abdf97ead1d4ce93bfe5ea75c4.Text + "\\" + strFodlerName + "_PSTWizard_NSFLink.txt";
-                            string strPath = c731503abdf97ead1d4ce93bfe5ea75c4.Text + "\\" + strFodlerName + "_PSTWizard_TempFile";
+                            strNsfLinkPath = txtOutput.Text + "\\" + strFodlerName + "_PSTWizard_NSFLink.txt";
+                            string strPath = txtOutput.Text + "\\" + strFodlerName + "_PSTWizard_TempFile";
                             string dbname = "mail" + strVersion + ".ntf";
                             // Create the nsf file from the template
                             NotesDatabase dbDir = notesSession.GetDatabase("", dbname, true);
@@ -295,7 +295,7 @@ namespace MBOXConverterWizard
                                 reader.Dispose();
                             }
                             targetDatabase = null;
-                            c11f5f1bde17f7d7f6b53e2806d61aded = null;
+                            notesDocument = null;
                             dbDir = null;
                         }
                         catch
@@ -327,12 +327,12 @@ namespace MBOXConverterWizard
                 else
                     strMessageBoxText1 = "MBox Conversion Completed\n\n";
 
-                strMessageBoxText1 = strMessageBoxText1 + "All converted messages may be found in " + c731503abdf97ead1d4ce93bfe5ea75c4.Text.Trim();
+                strMessageBoxText1 = strMessageBoxText1 + "All converted messages may be found in " + txtOutput.Text.Trim();
 
-                string strDir = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
+                string strDir = txtOutput.Text;
                 ResetFields();
                 DialogResult res = TopMostMessageBox.Show(strMessageBoxText1, strTitle);
-                if (c5c12cbb0ac42a9bc98c14bb5f86d732a == true)
+                if (isFailureLogged == true)
                 {
                     strMessageBoxText1 = "Please check the conversion log file for more details";
                     DialogResult resul = TopMostMessageBox.Show(strMessageBoxText1, strTitle);
@@ -372,13 +372,13 @@ namespace MBOXConverterWizard
                             strFolderName = strFodlerName;
                         }
                         // Create the target folder in the mailbox
-                        string strTargetFolder = c731503abdf97ead1d4ce93bfe5ea75c4.Text.ToString() + "-" + strFodlerName;
+                        string strTargetFolder = txtOutput.Text.ToString() + "-" + strFodlerName;
                         // The fields assigned here hold per-file state for ReadFolderStructure, so
                         // they must be set before it is called.
                         strCurrentFolder = strTargetFolder;
                         rootFolderInfo = Client.CreateFolder(mailboxInfo.RootUri, strTargetFolder);
                         currentFolderInfo = rootFolderInfo;
-                        cd365d0584477fdcfb9a918bb5b37bc1e = srcMboxFiles[x].ToString();
+                        strExchangeMboxPath = srcMboxFiles[x].ToString();
                         // READ THE MBOX FILE
                         FileStream f = new FileStream(srcMboxFiles[x].ToString(), FileMode.Open, FileAccess.Read);
                         MboxrdStorageReader reader = new MboxrdStorageReader(f, false);
@@ -406,11 +406,11 @@ namespace MBOXConverterWizard
                 else
                     strMessage = "MBox Conversion Completed\n\n";
 
-                strMessage = strMessage + "All converted messages may be found in the mailbox folder " + c731503abdf97ead1d4ce93bfe5ea75c4.Text.Trim();
+                strMessage = strMessage + "All converted messages may be found in the mailbox folder " + txtOutput.Text.Trim();
                 ResetFields();
             
                 DialogResult result = TopMostMessageBox.Show(strMessage, strTitle);
-                if (c5c12cbb0ac42a9bc98c14bb5f86d732a == true)
+                if (isFailureLogged == true)
                 {
                     strMessage = "Please check the conversion log file for more details";
                     DialogResult resul = TopMostMessageBox.Show(strMessage, strTitle);
@@ -434,9 +434,9 @@ namespace MBOXConverterWizard
                 pst = null;
                 // When the box is unchecked, one store is shared by all files. When it is checked,
                 // each file gets its own store, created inside the loop.
-                if (cf885c9d464e7b1ff7bfcb70178b08d38.Checked == false)
+                if (cbPstPerMailbox.Checked == false)
                 {
-                    pst = PersonalStorage.Create(c731503abdf97ead1d4ce93bfe5ea75c4.Text.Trim(), FileFormatVersion.Unicode);
+                    pst = PersonalStorage.Create(txtOutput.Text.Trim(), FileFormatVersion.Unicode);
                     pst.Store.ChangeDisplayName(saveFileDialog1.FileName);
                 }
                 for (int x = 0; x < srcMboxFiles.Count; x++)
@@ -456,7 +456,7 @@ namespace MBOXConverterWizard
                             strFolderName = srcMboxFiles[x].ToString().Substring(index + 1);
                         }
                         FolderInfo newFolder = null;
-                        if (cf885c9d464e7b1ff7bfcb70178b08d38.Checked == true)
+                        if (cbPstPerMailbox.Checked == true)
                         {
                             //Close the store
                             if (pst != null)
@@ -464,7 +464,7 @@ namespace MBOXConverterWizard
                             // This removes the last four characters, meant as ".pst". For
                             // "D:\Out\All.pst" and "Inbox.mbox" the result is
                             // "D:\Out\All_Inbox.mbox_MBoxWizard.pst".
-                            string strUpdateTargetPSTPath = c731503abdf97ead1d4ce93bfe5ea75c4.Text.Substring(0, c731503abdf97ead1d4ce93bfe5ea75c4.Text.Length - 4);
+                            string strUpdateTargetPSTPath = txtOutput.Text.Substring(0, txtOutput.Text.Length - 4);
                             strUpdateTargetPSTPath = strUpdateTargetPSTPath + "_" + strFolderName + "_MBoxWizard.pst";
 
                             if (File.Exists(strUpdateTargetPSTPath) == true)
@@ -475,7 +475,7 @@ namespace MBOXConverterWizard
                                 for (int y = 0; y < 100; y++)
                                 {
                                     // Create unique name for PST
-                                    strUpdateTargetPSTPath = c731503abdf97ead1d4ce93bfe5ea75c4.Text.Substring(0, c731503abdf97ead1d4ce93bfe5ea75c4.Text.Length - 4);
+                                    strUpdateTargetPSTPath = txtOutput.Text.Substring(0, txtOutput.Text.Length - 4);
                                     strFolderName = strFolderName + "_" + y.ToString();
                                     strUpdateTargetPSTPath = strUpdateTargetPSTPath + "_" + strFolderName + "_MBoxWizard.pst";
                                     if (File.Exists(strUpdateTargetPSTPath) == false)
@@ -531,8 +531,8 @@ namespace MBOXConverterWizard
                     strMessageBoxText = "MBox Conversion Cancelled\n\n";
                 else
                     strMessageBoxText = "MBox Conversion Completed\n\n";
-                string strTargetFile = c731503abdf97ead1d4ce93bfe5ea75c4.Text.Trim();
-                if (cf885c9d464e7b1ff7bfcb70178b08d38.Checked == true)
+                string strTargetFile = txtOutput.Text.Trim();
+                if (cbPstPerMailbox.Checked == true)
                 {
                     // The path shown uses "_ANDXX" as a placeholder pattern; it is not the name of
                     // a real file.
@@ -542,17 +542,17 @@ namespace MBOXConverterWizard
                 strMessageBoxText = strMessageBoxText + "All converted messages may be found in " + strTargetFile;
 
                 string strDirToCheck = string.Empty;
-                int dirIndex = c731503abdf97ead1d4ce93bfe5ea75c4.Text.LastIndexOf('\\');
+                int dirIndex = txtOutput.Text.LastIndexOf('\\');
                 if (dirIndex != -1)
                 {
-                    strDirToCheck = c731503abdf97ead1d4ce93bfe5ea75c4.Text.Substring(0);
+                    strDirToCheck = txtOutput.Text.Substring(0);
                     // This keeps the text up to and including the last backslash, which is the
                     // folder that holds the target file.
                     strDirToCheck = strDirToCheck.Remove(dirIndex + 1);
                 }
                 ResetFields();
                 DialogResult result = TopMostMessageBox.Show(strMessageBoxText, strTitle);
-                if (c5c12cbb0ac42a9bc98c14bb5f86d732a == true)
+                if (isFailureLogged == true)
                 {
                     strMessageBoxText = "Please check the conversion log file for more details";
                     DialogResult resul = TopMostMessageBox.Show(strMessageBoxText, strTitle);

@@ -78,7 +78,7 @@ namespace MBOXConverterWizard
 
                             try
                             {
-                                sTargetSubDirectory = c731503abdf97ead1d4ce93bfe5ea75c4.Text + '\\' + sTargetSubDirectory;
+                                sTargetSubDirectory = txtOutput.Text + '\\' + sTargetSubDirectory;
                                 if (!System.IO.Directory.Exists(sTargetSubDirectory))
                                 {
                                     System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(sTargetSubDirectory);
@@ -89,7 +89,7 @@ namespace MBOXConverterWizard
                         }
                         else
                         {
-                            sTargetSubDirectory = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
+                            sTargetSubDirectory = txtOutput.Text;
                         }
 
                         // construct new file name, including directory sub structure
@@ -179,14 +179,14 @@ namespace MBOXConverterWizard
                 else
                     sMessage = "Successfully finished splitting selected mailboxes into EML files.";
 
-                sMessage += "\n\nYou will find an index file in the folder: " + c731503abdf97ead1d4ce93bfe5ea75c4.Text.Trim();
-                string sTargetDirectory = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
+                sMessage += "\n\nYou will find an index file in the folder: " + txtOutput.Text.Trim();
+                string sTargetDirectory = txtOutput.Text;
                 // Index files are cleaned up before the summary is shown, so the folder the user
                 // opens is already in its final state.
                 Utils_CleanupMessageIndexFiles();
                 System.Windows.Forms.DialogResult resMsg = TopMostMessageBox.Show(sMessage, strTitle);
                 // When this flag is set, the user is told before results are packaged and sent.
-                if (this.c5c12cbb0ac42a9bc98c14bb5f86d732a)
+                if (this.isFailureLogged)
                 {
                     sMessage = "Your results will now be packaged into a zip file.\nAn email client may launch, with the zip file as an attachment. Please send the" +
                                            "email to generate a new case at the support desk.\nClick the OK button to proceed.";
@@ -229,7 +229,7 @@ namespace MBOXConverterWizard
 
                         // Export mode writes every mailbox into the output folder itself, without
                         // recreating the source layout.
-                        string sTargetFolder = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
+                        string sTargetFolder = txtOutput.Text;
 
                         System.IO.FileStream reader = new System.IO.FileStream(srcMboxFiles[i].ToString(), System.IO.FileMode.Open, System.IO.FileAccess.Read);
 
@@ -261,12 +261,12 @@ namespace MBOXConverterWizard
                 else
                     sMessage = "Successfully finished splitting selected mailboxes into EML files.";
 
-                sMessage += "\n\nYou will find an index file in the folder: " + c731503abdf97ead1d4ce93bfe5ea75c4.Text.Trim();
-                string sTargetDirectory = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
+                sMessage += "\n\nYou will find an index file in the folder: " + txtOutput.Text.Trim();
+                string sTargetDirectory = txtOutput.Text;
                 Utils_CleanupMessageIndexFiles();
                 DialogResult resMsg = TopMostMessageBox.Show(sMessage, strTitle);
 
-                if (this.c5c12cbb0ac42a9bc98c14bb5f86d732a)
+                if (this.isFailureLogged)
                 {
                     sMessage = "Your results will now be packaged into a zip file.\nAn email client may launch, with the zip file as an attachment. Please send the" +
                                         "email to generate a new case at the support desk.\nClick the OK button to proceed.";
@@ -317,7 +317,7 @@ namespace MBOXConverterWizard
                             sTargetSubDirectory = sSubDirectoryContainer;
                             try
                             {
-                                sTargetSubDirectory = c731503abdf97ead1d4ce93bfe5ea75c4.Text + '\\' + sTargetSubDirectory;
+                                sTargetSubDirectory = txtOutput.Text + '\\' + sTargetSubDirectory;
                                 if (!System.IO.Directory.Exists(sTargetSubDirectory))
                                 {
                                     System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(sTargetSubDirectory);
@@ -327,7 +327,7 @@ namespace MBOXConverterWizard
                         }
                         else
                         {
-                            sTargetSubDirectory = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
+                            sTargetSubDirectory = txtOutput.Text;
                         }
 
                         // construct new file name, including directory sub structure
@@ -395,11 +395,11 @@ namespace MBOXConverterWizard
                 else
                     sMessage = "Successfully finished splitting selected mailboxes into EML files.";
 
-                sMessage += "\n\nYou will find an index file in the folder: " + c731503abdf97ead1d4ce93bfe5ea75c4.Text.Trim();
-                string sTargetDirectory = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
+                sMessage += "\n\nYou will find an index file in the folder: " + txtOutput.Text.Trim();
+                string sTargetDirectory = txtOutput.Text;
                 Utils_CleanupMessageIndexFiles();
                 System.Windows.Forms.DialogResult resMsg = TopMostMessageBox.Show(sMessage, strTitle);
-                if (this.c5c12cbb0ac42a9bc98c14bb5f86d732a)
+                if (this.isFailureLogged)
                 {
                     sMessage = "Your results will now be packaged into a zip file.\nAn email client may launch, with the zip file as an attachment. Please send the" +
                                            "email to generate a new case at the support desk.\nClick the OK button to proceed.";
@@ -442,7 +442,7 @@ namespace MBOXConverterWizard
                             // Each mailbox gets a folder named after the source file name plus
                             // c_AssortedZLibExtension. For example, "Inbox.mbox" gives
                             // "Inbox.mbox" followed by that extension.
-                            sZLibTargetDirectory = c731503abdf97ead1d4ce93bfe5ea75c4.Text + '\\' + sCurrentDirStruct + c_AssortedZLibExtension;
+                            sZLibTargetDirectory = txtOutput.Text + '\\' + sCurrentDirStruct + c_AssortedZLibExtension;
                             System.IO.DirectoryInfo di;
                             // A new writer is opened for every mailbox. Any earlier writer is
                             // disposed first, so at most one is open at a time.
@@ -454,13 +454,13 @@ namespace MBOXConverterWizard
                             // The output mailbox takes the source file name and sits directly
                             // in the output folder, beside the folder created above. An output
                             // mailbox that exists already keeps its messages; these are appended.
-                            cf8d85c29a337c91c74460496681b812e = c731503abdf97ead1d4ce93bfe5ea75c4.Text + '\\' + sCurrentDirStruct;
+                            strOutputMboxPath = txtOutput.Text + '\\' + sCurrentDirStruct;
                             if (mboxWriter != null)
                             {
                                 mboxWriter.Dispose();
                                 mboxWriter = null;
                             }
-                            mboxWriter = new Aspose.Email.Storage.Mbox.MboxrdStorageWriter(new System.IO.FileStream(cf8d85c29a337c91c74460496681b812e, System.IO.FileMode.Append, System.IO.FileAccess.Write), false);
+                            mboxWriter = new Aspose.Email.Storage.Mbox.MboxrdStorageWriter(new System.IO.FileStream(strOutputMboxPath, System.IO.FileMode.Append, System.IO.FileAccess.Write), false);
                         }
 
                         System.IO.FileStream reader = new System.IO.FileStream(srcMboxFiles[i].ToString(), System.IO.FileMode.Open, System.IO.FileAccess.Read);
@@ -495,12 +495,12 @@ namespace MBOXConverterWizard
 
                 // The trimmed path is shown to the user, but the untrimmed text is used for the
                 // existence check and for Explorer.
-                string sPath = c731503abdf97ead1d4ce93bfe5ea75c4.Text.Trim();
+                string sPath = txtOutput.Text.Trim();
                 sMessage += "\n\nYou will find the files in folder: " + sPath;
-                string sTargetDirectory = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
+                string sTargetDirectory = txtOutput.Text;
                 Utils_CleanupMessageIndexFiles();
                 System.Windows.Forms.DialogResult resMsg = TopMostMessageBox.Show(sMessage, this.strTitle);
-                if (this.c5c12cbb0ac42a9bc98c14bb5f86d732a)
+                if (this.isFailureLogged)
                 {
                     sMessage = "Your results will now be packaged into a zip file.\nAn email client may launch, with the zip file as an attachment. Please send the" +
                                            "email to generate a new case at the support desk.\nClick the OK button to proceed.";
@@ -616,7 +616,7 @@ namespace MBOXConverterWizard
             // always the executable's folder.
             if (File.Exists(System.IO.Directory.GetCurrentDirectory() + "\\MboxDocs.pdf"))
             {
-                Process process = System.Diagnostics.Process.Start(System.IO.Directory.GetCurrentDirectory() + "\\MboxDocs.pdf", c90eda106920f7e1284f37305c251c81f);
+                Process process = System.Diagnostics.Process.Start(System.IO.Directory.GetCurrentDirectory() + "\\MboxDocs.pdf", strDocumentationArguments);
                 // The viewer is left running (a viewer already open may take the file and leave no
                 // process); the two registry values are written once it is started.
                 bool flag = this.WriteRegistryValue_1();
@@ -631,19 +631,19 @@ namespace MBOXConverterWizard
 
         public void Add1(TreeNode treeNodes, string strSource, int iImage, int yImage)
         {
-            this.c63b3da79c4bb00ceab4345cbaca4ccdd.Text = strSource + "  Processing .....";
+            this.lblStatus.Text = strSource + "  Processing .....";
             // The first call, on an empty tree, adds a root node and selects it. Later calls add a
             // child under the given node. Either way the new node is kept in the field, which
             // becomes the parent for the next level.
             if (tvTreePS.Nodes.Count == 0)
             {
-                this.c6d279759d6e4d1db7f14d52fad72b65c = tvTreePS.Nodes.Add(strSource, strSource, iImage, yImage);
+                this.lastAddedNode = tvTreePS.Nodes.Add(strSource, strSource, iImage, yImage);
                 tvTreePS.SelectedNode = tvTreePS.Nodes[0];
                 tvTreePS.Focus();
             }
             else
             {
-                this.c6d279759d6e4d1db7f14d52fad72b65c = treeNodes.Nodes.Add(strSource, strSource, iImage, yImage);
+                this.lastAddedNode = treeNodes.Nodes.Add(strSource, strSource, iImage, yImage);
             }
 
             tvTreePS.ExpandAll();
@@ -732,7 +732,7 @@ namespace MBOXConverterWizard
                             // Recursion depends on Add1 having just stored the new node in the
                             // field. Invoke is synchronous, so the field is set before this call
                             // reads it.
-                            PopulateTreeView1(strCouldBeFileOrDirectory, this.c6d279759d6e4d1db7f14d52fad72b65c);
+                            PopulateTreeView1(strCouldBeFileOrDirectory, this.lastAddedNode);
                         }
                     }
 

@@ -6,11 +6,11 @@ namespace MBOXConverterWizard
     partial class MainWindow
     {
         /// <summary>Output location on step 4: the PST file, the output folder or the Exchange folder prefix.</summary>
-        private TextBox c731503abdf97ead1d4ce93bfe5ea75c4;
+        private TextBox txtOutput;
         /// <summary>"One PST file per mailbox" on step 4.</summary>
-        private CheckBox cf885c9d464e7b1ff7bfcb70178b08d38;
+        private CheckBox cbPstPerMailbox;
         /// <summary>The status line below the steps.</summary>
-        private Label c63b3da79c4bb00ceab4345cbaca4ccdd;
+        private Label lblStatus;
 
         protected override void Dispose(bool disposing)
         {
@@ -32,7 +32,7 @@ namespace MBOXConverterWizard
             this.btnBack = new Button();
             this.btnRegister = new Button();
             this.btnBuyNow = new Button();
-            this.c63b3da79c4bb00ceab4345cbaca4ccdd = new Label();
+            this.lblStatus = new Label();
             this.panel3 = new Panel();
             this.label2 = new Label();
             this.txtDominoFilePath = new TextBox();
@@ -45,9 +45,9 @@ namespace MBOXConverterWizard
             this.label13 = new Label();
             this.comboBox1 = new ComboBox();
             this.label14 = new Label();
-            this.c731503abdf97ead1d4ce93bfe5ea75c4 = new TextBox();
+            this.txtOutput = new TextBox();
             this.btnBrowseOutput = new Button();
-            this.cf885c9d464e7b1ff7bfcb70178b08d38 = new CheckBox();
+            this.cbPstPerMailbox = new CheckBox();
             this.label15 = new Label();
             this.textBox1 = new TextBox();
             this.label16 = new Label();
@@ -81,7 +81,7 @@ namespace MBOXConverterWizard
             this.tabPageConverter.Controls.Add(this.btnBack);
             this.tabPageConverter.Controls.Add(this.btnRegister);
             this.tabPageConverter.Controls.Add(this.btnBuyNow);
-            this.tabPageConverter.Controls.Add(this.c63b3da79c4bb00ceab4345cbaca4ccdd);
+            this.tabPageConverter.Controls.Add(this.lblStatus);
             this.tabPageConverter.Name = "tabPageConverter";
             this.tabPageConverter.Text = "Converter";
 
@@ -104,10 +104,10 @@ namespace MBOXConverterWizard
             this.btnBuyNow.Name = "btnBuyNow";
             this.btnBuyNow.Text = "Buy Now";
             this.btnBuyNow.Visible = false;
-            this.c63b3da79c4bb00ceab4345cbaca4ccdd.AutoEllipsis = true;
-            this.c63b3da79c4bb00ceab4345cbaca4ccdd.Location = new Point(8, 376);
-            this.c63b3da79c4bb00ceab4345cbaca4ccdd.Name = "lblStatus";
-            this.c63b3da79c4bb00ceab4345cbaca4ccdd.Size = new Size(568, 20);
+            this.lblStatus.AutoEllipsis = true;
+            this.lblStatus.Location = new Point(8, 376);
+            this.lblStatus.Name = "lblStatus";
+            this.lblStatus.Size = new Size(568, 20);
 
             this.panel3.Controls.Add(this.label2);
             this.panel3.Controls.Add(this.txtDominoFilePath);
@@ -150,9 +150,9 @@ namespace MBOXConverterWizard
             this.panel2.Controls.Add(this.label13);
             this.panel2.Controls.Add(this.comboBox1);
             this.panel2.Controls.Add(this.label14);
-            this.panel2.Controls.Add(this.c731503abdf97ead1d4ce93bfe5ea75c4);
+            this.panel2.Controls.Add(this.txtOutput);
             this.panel2.Controls.Add(this.btnBrowseOutput);
-            this.panel2.Controls.Add(this.cf885c9d464e7b1ff7bfcb70178b08d38);
+            this.panel2.Controls.Add(this.cbPstPerMailbox);
             this.panel2.Controls.Add(this.label15);
             this.panel2.Controls.Add(this.textBox1);
             this.panel2.Controls.Add(this.label16);
@@ -186,17 +186,17 @@ namespace MBOXConverterWizard
             this.label14.Location = new Point(8, 46);
             this.label14.Name = "label14";
             this.label14.Text = "Output location:";
-            this.c731503abdf97ead1d4ce93bfe5ea75c4.Location = new Point(130, 42);
-            this.c731503abdf97ead1d4ce93bfe5ea75c4.Name = "txtOutput";
-            this.c731503abdf97ead1d4ce93bfe5ea75c4.Size = new Size(338, 20);
+            this.txtOutput.Location = new Point(130, 42);
+            this.txtOutput.Name = "txtOutput";
+            this.txtOutput.Size = new Size(338, 20);
             this.btnBrowseOutput.Location = new Point(476, 40);
             this.btnBrowseOutput.Name = "btnBrowseOutput";
             this.btnBrowseOutput.Text = "Browse...";
             this.btnBrowseOutput.Click += new System.EventHandler(this.btnBrowseOutput_Click);
-            this.cf885c9d464e7b1ff7bfcb70178b08d38.AutoSize = true;
-            this.cf885c9d464e7b1ff7bfcb70178b08d38.Location = new Point(130, 72);
-            this.cf885c9d464e7b1ff7bfcb70178b08d38.Name = "cbPstPerMailbox";
-            this.cf885c9d464e7b1ff7bfcb70178b08d38.Text = "One PST file per mailbox";
+            this.cbPstPerMailbox.AutoSize = true;
+            this.cbPstPerMailbox.Location = new Point(130, 72);
+            this.cbPstPerMailbox.Name = "cbPstPerMailbox";
+            this.cbPstPerMailbox.Text = "One PST file per mailbox";
             this.label15.AutoSize = true;
             this.label15.Location = new Point(8, 110);
             this.label15.Name = "label15";

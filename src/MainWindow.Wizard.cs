@@ -22,21 +22,21 @@ namespace MBOXConverterWizard
         public delegate void Add(TreeNode treeNodes, string strSource, int iImage, int yImage);
 
         /// <summary>The node Add1 added last.</summary>
-        private TreeNode c6d279759d6e4d1db7f14d52fad72b65c;
+        private TreeNode lastAddedNode;
         /// <summary>Set when a message failed and was written to the log; reset when a run starts.</summary>
-        private bool c5c12cbb0ac42a9bc98c14bb5f86d732a = false;
+        private bool isFailureLogged = false;
         /// <summary>The Notes document being written.</summary>
-        private Domino.NotesDocument c11f5f1bde17f7d7f6b53e2806d61aded;
+        private Domino.NotesDocument notesDocument;
         /// <summary>The NSF link file path.</summary>
-        private string c43388909f95795130c3bc536decb7178 = string.Empty;
+        private string strNsfLinkPath = string.Empty;
         /// <summary>The mbox file of the Exchange run.</summary>
-        private string cd365d0584477fdcfb9a918bb5b37bc1e = string.Empty;
+        private string strExchangeMboxPath = string.Empty;
         /// <summary>The output mbox file of the MBOX export.</summary>
-        private string cf8d85c29a337c91c74460496681b812e = string.Empty;
+        private string strOutputMboxPath = string.Empty;
         /// <summary>Reset before an archive is written.</summary>
         private int cfb8072c9361460544420f25c261391d0 = 0;
         /// <summary>Arguments for the documentation viewer.</summary>
-        private string c90eda106920f7e1284f37305c251c81f = null;
+        private string strDocumentationArguments = null;
         /// <summary>index.txt of the output folder, open while EML files are written.</summary>
         private StreamWriter indexWriter = null;
 
@@ -83,7 +83,7 @@ namespace MBOXConverterWizard
         private void LoadSourceTree()
         {
             tvTreePS.Invoke(new Add(Add1), new object[] { null, strSourceDirectory, 6, 6 });
-            rootNode = c6d279759d6e4d1db7f14d52fad72b65c;
+            rootNode = lastAddedNode;
             PopulateTreeView1(strSourceDirectory, rootNode);
             ShowContent(3);
         }
@@ -123,15 +123,15 @@ namespace MBOXConverterWizard
         {
             if (comboBox1.SelectedIndex == 0)
             {
-                saveFileDialog1.FileName = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
+                saveFileDialog1.FileName = txtOutput.Text;
                 if (saveFileDialog1.ShowDialog() == DialogResult.OK)
-                    c731503abdf97ead1d4ce93bfe5ea75c4.Text = saveFileDialog1.FileName;
+                    txtOutput.Text = saveFileDialog1.FileName;
             }
             else
             {
-                folderBrowserDialog1.SelectedPath = c731503abdf97ead1d4ce93bfe5ea75c4.Text;
+                folderBrowserDialog1.SelectedPath = txtOutput.Text;
                 if (folderBrowserDialog1.ShowDialog() == DialogResult.OK)
-                    c731503abdf97ead1d4ce93bfe5ea75c4.Text = folderBrowserDialog1.SelectedPath;
+                    txtOutput.Text = folderBrowserDialog1.SelectedPath;
             }
         }
 
@@ -147,7 +147,7 @@ namespace MBOXConverterWizard
                 return;
             }
             string strMissing = null;
-            if (c731503abdf97ead1d4ce93bfe5ea75c4.Text.Trim().Length == 0)
+            if (txtOutput.Text.Trim().Length == 0)
                 strMissing = "Please choose the output location.";
             else if (srcMboxFiles.Count == 0)
                 strMissing = "Please select at least one mailbox.";
@@ -157,7 +157,7 @@ namespace MBOXConverterWizard
                 return;
             }
             isCancelled = false;
-            c5c12cbb0ac42a9bc98c14bb5f86d732a = false;
+            isFailureLogged = false;
             messageCount = 0;
             errorCount = 0;
             strLogPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ConversionLog.txt");
@@ -199,8 +199,8 @@ namespace MBOXConverterWizard
                 Invoke(new MethodInvoker(ResetFields));
                 return;
             }
-            c731503abdf97ead1d4ce93bfe5ea75c4.Text = string.Empty;
-            c63b3da79c4bb00ceab4345cbaca4ccdd.Text = string.Empty;
+            txtOutput.Text = string.Empty;
+            lblStatus.Text = string.Empty;
             progressBar1.Style = ProgressBarStyle.Blocks;
             messageCount = 0;
             errorCount = 0;
@@ -234,7 +234,7 @@ namespace MBOXConverterWizard
             if (InvokeRequired)
                 Invoke(new MethodInvoker(delegate { ShowStatus(strStatus); }));
             else
-                c63b3da79c4bb00ceab4345cbaca4ccdd.Text = strStatus;
+                lblStatus.Text = strStatus;
         }
 
         /// <summary>
@@ -268,22 +268,22 @@ namespace MBOXConverterWizard
                         case 8:
                             msg.Save(strTarget + "\\" + strEml);
                             if (indexWriter == null)
-                                indexWriter = new StreamWriter(c731503abdf97ead1d4ce93bfe5ea75c4.Text + "\\index.txt");
+                                indexWriter = new StreamWriter(txtOutput.Text + "\\index.txt");
                             indexWriter.WriteLine(strEml + "\t" + msg.Date + "\t" + msg.From + "\t" + msg.Subject);
                             break;
                         case 9:
                             msg.Save(strTarget + "\\" + strEml);
                             break;
                         case 10:
-                            c11f5f1bde17f7d7f6b53e2806d61aded = targetDatabase.CreateDocument();
-                            c11f5f1bde17f7d7f6b53e2806d61aded.ReplaceItemValue("Form", "Memo");
-                            c11f5f1bde17f7d7f6b53e2806d61aded.ReplaceItemValue("Subject", msg.Subject);
-                            c11f5f1bde17f7d7f6b53e2806d61aded.ReplaceItemValue("From", msg.From);
-                            c11f5f1bde17f7d7f6b53e2806d61aded.ReplaceItemValue("SendTo", msg.To);
-                            c11f5f1bde17f7d7f6b53e2806d61aded.ReplaceItemValue("PostedDate", msg.Date);
-                            c11f5f1bde17f7d7f6b53e2806d61aded.ReplaceItemValue("Body", msg.Body);
-                            c11f5f1bde17f7d7f6b53e2806d61aded.Save(true, false);
-                            c11f5f1bde17f7d7f6b53e2806d61aded.PutInFolder(strName);
+                            notesDocument = targetDatabase.CreateDocument();
+                            notesDocument.ReplaceItemValue("Form", "Memo");
+                            notesDocument.ReplaceItemValue("Subject", msg.Subject);
+                            notesDocument.ReplaceItemValue("From", msg.From);
+                            notesDocument.ReplaceItemValue("SendTo", msg.To);
+                            notesDocument.ReplaceItemValue("PostedDate", msg.Date);
+                            notesDocument.ReplaceItemValue("Body", msg.Body);
+                            notesDocument.Save(true, false);
+                            notesDocument.PutInFolder(strName);
                             break;
                         case 11:
                             Client.AppendMessage(currentFolderInfo.Uri, msg);
@@ -305,7 +305,7 @@ namespace MBOXConverterWizard
         private void LogFailure(string strWhere, Exception ex)
         {
             errorCount++;
-            c5c12cbb0ac42a9bc98c14bb5f86d732a = true;
+            isFailureLogged = true;
             File.AppendAllText(strLogPath, DateTime.Now + "\t" + strWhere + "\t" + ex.Message + Environment.NewLine);
         }
 

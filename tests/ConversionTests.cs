@@ -114,7 +114,7 @@ namespace MBOXConverterWizard.Tests
             using (Wizard wizard = Selected(out string output, "src/Inbox.mbox", "src/Work/Inbox.mbox"))
             {
                 File.WriteAllText(Path.Combine(output, "all_Inbox.mbox_MBoxWizard.pst"), "taken");
-                wizard.UI(() => ((CheckBox)wizard["cf885c9d464e7b1ff7bfcb70178b08d38"]).Checked = true);
+                wizard.UI(() => ((CheckBox)wizard["cbPstPerMailbox"]).Checked = true);
 
                 Wizard.Finish(wizard.Start(0, Path.Combine(output, "all.pst")));
                 using (ZipFile first = new ZipFile(Path.Combine(output, "all_Inbox.mbox_0_MBoxWizard.pst")))
@@ -179,7 +179,7 @@ namespace MBOXConverterWizard.Tests
             {
                 wizard.UI(() => ((TextBox)wizard["textBox1"]).Text = Path.Combine(output, "no-such-server"));
                 wizard.UI(() => ((ComboBox)wizard["comboBox1"]).SelectedIndex = 2);
-                wizard.UI(() => ((TextBox)wizard["c731503abdf97ead1d4ce93bfe5ea75c4"]).Text = "Imported");
+                wizard.UI(() => ((TextBox)wizard["txtOutput"]).Text = "Imported");
 
                 wizard.Post("btnStart_Click");
                 Assert.Contains("Unable to connect", Wizard.Answer());

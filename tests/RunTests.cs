@@ -20,7 +20,7 @@ namespace MBOXConverterWizard.Tests
                 Assert.Equal("Please choose the output location.", Wizard.Answer());
 
                 wizard.SelectSource(Path.Combine(wizard.Dir, "src"), "none");
-                wizard.UI(() => ((TextBox)wizard["c731503abdf97ead1d4ce93bfe5ea75c4"]).Text = wizard.Dir);
+                wizard.UI(() => ((TextBox)wizard["txtOutput"]).Text = wizard.Dir);
                 wizard.Post("btnStart_Click");
                 Assert.Equal("Please select at least one mailbox.", Wizard.Answer());
                 Assert.Null(wizard["conversionThread"]);
@@ -69,7 +69,7 @@ namespace MBOXConverterWizard.Tests
                 Assert.Contains(Wizard.Finish(wizard.Start(5, output)), text => text.Contains("packaged into a zip file"));
                 Assert.True(File.Exists(Path.Combine(output, "Inbox_1.eml")) && File.Exists(Path.Combine(output, "Inbox_3.eml")));
                 Assert.Contains("message 2", File.ReadAllText(log));
-                Assert.True((bool)wizard["c5c12cbb0ac42a9bc98c14bb5f86d732a"]);
+                Assert.True((bool)wizard["isFailureLogged"]);
             }
         }
 
@@ -95,7 +95,7 @@ namespace MBOXConverterWizard.Tests
 
                 Wizard.Finish(wizard.Start(format, format == 0 ? Path.Combine(output, "all.pst") : output));
                 Assert.Contains(root + @"\b.mbox", File.ReadAllText(log));
-                Assert.True((bool)wizard["c5c12cbb0ac42a9bc98c14bb5f86d732a"]);
+                Assert.True((bool)wizard["isFailureLogged"]);
             }
         }
     }

@@ -135,7 +135,7 @@ namespace MBOXConverterWizard.Tests
             return UI(() =>
             {
                 ((ComboBox)this["comboBox1"]).SelectedIndex = format;
-                ((TextBox)this["c731503abdf97ead1d4ce93bfe5ea75c4"]).Text = output;
+                ((TextBox)this["txtOutput"]).Text = output;
                 // A click gives the button the focus.
                 ((Button)this["btnStart"]).Focus();
                 typeof(MainWindow).GetMethod("btnStart_Click", Members).Invoke(Form, new object[] { null, EventArgs.Empty });
