@@ -151,9 +151,6 @@ namespace MBOXConverterWizard
                             success = targz.AddDirRoot(strWork);
                             if (success == true)
                             {
-                                // This field is reset before each archive is written; its meaning
-                                // is not shown here.
-                                cfb8072c9361460544420f25c261391d0 = 0;
                                 // The archive goes straight into the output folder and not into
                                 // the working folder being archived, so it is never packed into
                                 // itself.

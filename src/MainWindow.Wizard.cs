@@ -33,8 +33,6 @@ namespace MBOXConverterWizard
         private string strExchangeMboxPath = string.Empty;
         /// <summary>The output mbox file of the MBOX export.</summary>
         private string strOutputMboxPath = string.Empty;
-        /// <summary>Reset before an archive is written.</summary>
-        private int cfb8072c9361460544420f25c261391d0 = 0;
         /// <summary>Arguments for the documentation viewer.</summary>
         private string strDocumentationArguments = null;
         /// <summary>index.txt of the output folder, open while EML files are written.</summary>
