@@ -255,11 +255,11 @@ namespace MBOXConverterWizard
                     // CONVERT MBOX FILE TO LOTUS NOTES STRUCTURE
                     try
                     {
-                        string strFodlerName = string.Empty;
+                        string strMailboxName = string.Empty;
                         int index = srcMboxFiles[x].ToString().LastIndexOf('\\');
                         if (index != -1)
                         {
-                            strFodlerName = srcMboxFiles[x].ToString().Substring(index + 1);
+                            strMailboxName = srcMboxFiles[x].ToString().Substring(index + 1);
                         }
                         try
                         {
@@ -268,8 +268,8 @@ namespace MBOXConverterWizard
                             targetDatabase = null;
                             // These two paths are built for each mbox file, named after the source
                             // file, and placed in the output folder.
-                            strNsfLinkPath = txtOutput.Text + "\\" + strFodlerName + "_PSTWizard_NSFLink.txt";
-                            string strPath = txtOutput.Text + "\\" + strFodlerName + "_PSTWizard_TempFile";
+                            strNsfLinkPath = txtOutput.Text + "\\" + strMailboxName + "_PSTWizard_NSFLink.txt";
+                            string strPath = txtOutput.Text + "\\" + strMailboxName + "_PSTWizard_TempFile";
                             string dbname = "mail" + strVersion + ".ntf";
                             // Create the nsf file from the template
                             NotesDatabase dbDir = notesSession.GetDatabase("", dbname, true);
@@ -285,7 +285,7 @@ namespace MBOXConverterWizard
                             try
                             {
                                 // Iterate through all top level folders
-                                ReadFolderStructure(10, reader, null, "", srcMboxFiles[x].ToString(), strFodlerName);
+                                ReadFolderStructure(10, reader, null, "", srcMboxFiles[x].ToString(), strMailboxName);
                             }
                             finally
                             {
@@ -361,15 +361,15 @@ namespace MBOXConverterWizard
                             break;
                         }
                         // GET MBOX FILE INFORMATION
-                        string strFodlerName = string.Empty;
+                        string strMailboxName = string.Empty;
                         int index = srcMboxFiles[x].ToString().LastIndexOf('\\');
                         if (index != -1)
                         {
-                            strFodlerName = srcMboxFiles[x].ToString().Substring(index + 1);
-                            strFolderName = strFodlerName;
+                            strMailboxName = srcMboxFiles[x].ToString().Substring(index + 1);
+                            strFolderName = strMailboxName;
                         }
                         // Create the target folder in the mailbox
-                        string strTargetFolder = txtOutput.Text.ToString() + "-" + strFodlerName;
+                        string strTargetFolder = txtOutput.Text.ToString() + "-" + strMailboxName;
                         // The fields assigned here hold per-file state for ReadFolderStructure, so
                         // they must be set before it is called.
                         strCurrentFolder = strTargetFolder;

@@ -35,7 +35,7 @@ namespace MBOXConverterWizard
             this.lblStatus = new Label();
             this.panel3 = new Panel();
             this.label2 = new Label();
-            this.txtDominoFilePath = new TextBox();
+            this.txtSourcePath = new TextBox();
             this.btnBrowse = new Button();
             this.lblAttachments = new Label();
             this.btnBrowseAttachment = new Button();
@@ -110,7 +110,7 @@ namespace MBOXConverterWizard
             this.lblStatus.Size = new Size(568, 20);
 
             this.panel3.Controls.Add(this.label2);
-            this.panel3.Controls.Add(this.txtDominoFilePath);
+            this.panel3.Controls.Add(this.txtSourcePath);
             this.panel3.Controls.Add(this.btnBrowse);
             this.panel3.Controls.Add(this.lblAttachments);
             this.panel3.Controls.Add(this.btnBrowseAttachment);
@@ -123,10 +123,10 @@ namespace MBOXConverterWizard
             this.label2.Location = new Point(8, 12);
             this.label2.Name = "label2";
             this.label2.Text = "Folder holding the MBOX mailboxes:";
-            this.txtDominoFilePath.Location = new Point(8, 34);
-            this.txtDominoFilePath.Name = "txtDominoFilePath";
-            this.txtDominoFilePath.ReadOnly = true;
-            this.txtDominoFilePath.Size = new Size(460, 20);
+            this.txtSourcePath.Location = new Point(8, 34);
+            this.txtSourcePath.Name = "txtSourcePath";
+            this.txtSourcePath.ReadOnly = true;
+            this.txtSourcePath.Size = new Size(460, 20);
             this.btnBrowse.Location = new Point(476, 32);
             this.btnBrowse.Name = "btnBrowse";
             this.btnBrowse.Text = "Browse...";
@@ -246,7 +246,7 @@ namespace MBOXConverterWizard
             this.linkLabel2.Location = new Point(16, 72);
             this.linkLabel2.Name = "linkLabel2";
             this.linkLabel2.Text = "Online documentation";
-            this.linkLabel2.Click += new System.EventHandler(this.btnEDBImport_Click);
+            this.linkLabel2.Click += new System.EventHandler(this.linkLabel2_Click);
 
             this.saveFileDialog1.DefaultExt = "pst";
             this.saveFileDialog1.Filter = "Outlook PST files (*.pst)|*.pst";

@@ -434,21 +434,21 @@ namespace MBOXConverterWizard
                     {
                         if (isCancelled) break;
 
-                        string sZLibTargetDirectory = string.Empty;
+                        string sSubfolderDirectory = string.Empty;
                         iPos = srcMboxFiles[i].ToString().LastIndexOf('\\');
                         if (iPos != -1)
                         {
                             sCurrentDirStruct = srcMboxFiles[i].ToString().Substring(iPos + 1);
                             // Each mailbox gets a folder named after the source file name plus
-                            // c_AssortedZLibExtension. For example, "Inbox.mbox" gives
+                            // c_SubfolderExtension. For example, "Inbox.mbox" gives
                             // "Inbox.mbox" followed by that extension.
-                            sZLibTargetDirectory = txtOutput.Text + '\\' + sCurrentDirStruct + c_AssortedZLibExtension;
+                            sSubfolderDirectory = txtOutput.Text + '\\' + sCurrentDirStruct + c_SubfolderExtension;
                             System.IO.DirectoryInfo di;
                             // A new writer is opened for every mailbox. Any earlier writer is
                             // disposed first, so at most one is open at a time.
-                            if (!System.IO.Directory.Exists(sZLibTargetDirectory))
+                            if (!System.IO.Directory.Exists(sSubfolderDirectory))
                             {
-                                di = System.IO.Directory.CreateDirectory(sZLibTargetDirectory);
+                                di = System.IO.Directory.CreateDirectory(sSubfolderDirectory);
                             }
 
                             // The output mailbox takes the source file name and sits directly
@@ -624,7 +624,7 @@ namespace MBOXConverterWizard
             }
         }
 
-        private void btnEDBImport_Click(object sender, System.EventArgs e)
+        private void linkLabel2_Click(object sender, System.EventArgs e)
         {
             Process pdbProc = System.Diagnostics.Process.Start(new ProcessStartInfo(@"http://www.mailtools.example/document_manager.aspx?ID=263"));
         }
@@ -664,18 +664,18 @@ namespace MBOXConverterWizard
 
                 string RootPath = System.IO.Path.GetTempPath();
                 RootPath += @"\";
-                string[] FilesInAddonEXPORTDirectory;
+                string[] FilesInSrcDirectory;
                 string strCouldBeFileOrDirectory = string.Empty;
 
-                FilesInAddonEXPORTDirectory = System.IO.Directory.GetFiles(strSrcDirectory, "*", System.IO.SearchOption.TopDirectoryOnly);
-                for (int iFiles = 0; iFiles < FilesInAddonEXPORTDirectory.Length; iFiles++)
+                FilesInSrcDirectory = System.IO.Directory.GetFiles(strSrcDirectory, "*", System.IO.SearchOption.TopDirectoryOnly);
+                for (int iFiles = 0; iFiles < FilesInSrcDirectory.Length; iFiles++)
                 {
 
                     // The cancel flag is checked only while scanning files at each level. The
                     // directory loop does not check it.
                     if (isStopped) break;
 
-                    strCouldBeFileOrDirectory = FilesInAddonEXPORTDirectory[iFiles];
+                    strCouldBeFileOrDirectory = FilesInSrcDirectory[iFiles];
 
                     // The extension test ignores case, so ".MBOX" matches as well.
                     if (strCouldBeFileOrDirectory.ToLower().EndsWith(".mbox"))
@@ -695,12 +695,12 @@ namespace MBOXConverterWizard
 
                 // Check Directories
                 strCouldBeFileOrDirectory = string.Empty;
-                string[] DirsInAddonDirectory;
-                DirsInAddonDirectory = System.IO.Directory.GetDirectories(strSrcDirectory, "*", System.IO.SearchOption.TopDirectoryOnly);
+                string[] DirsInSrcDirectory;
+                DirsInSrcDirectory = System.IO.Directory.GetDirectories(strSrcDirectory, "*", System.IO.SearchOption.TopDirectoryOnly);
 
-                for (int iDirs = 0; iDirs < DirsInAddonDirectory.Length; iDirs++)
+                for (int iDirs = 0; iDirs < DirsInSrcDirectory.Length; iDirs++)
                 {
-                    strCouldBeFileOrDirectory = DirsInAddonDirectory[iDirs];
+                    strCouldBeFileOrDirectory = DirsInSrcDirectory[iDirs];
                     string dirName = string.Empty;
                     int iPos = strCouldBeFileOrDirectory.ToString().LastIndexOf(System.IO.Path.DirectorySeparatorChar);
                     if (iPos != -1)
@@ -713,19 +713,19 @@ namespace MBOXConverterWizard
 
                     if (FilesInDirectory.Length > 0)
                     {
-                        bool bHasPstOrOst = false;
+                        bool bHasMbox = false;
                         for (int iDir = 0; iDir < FilesInDirectory.Length; iDir++)
                         {
                             string strCouldBeFile = FilesInDirectory[iDir];
                             if (strCouldBeFile.ToLower().EndsWith(".mbox"))
                             {
-                                bHasPstOrOst = true;
+                                bHasMbox = true;
                                 break;
                             }
                         }
                         // A directory is added and then descended into only when it contains at
                         // least one mailbox file.
-                        if (bHasPstOrOst)
+                        if (bHasMbox)
                         {
                             this.tvTreePS.Invoke(new Add(Add1), new object[] {
 																									  wtnParent, dirName, 6, 6 });

@@ -16,7 +16,7 @@ namespace MBOXConverterWizard
         /// <summary>
         /// The folder that mail clients keep beside an mbox file for its sub-mailboxes.
         /// </summary>
-        private const string c_AssortedZLibExtension = ".sbd";
+        private const string c_SubfolderExtension = ".sbd";
 
         private delegate void ShowHelper(int nTb);
         public delegate void Add(TreeNode treeNodes, string strSource, int iImage, int yImage);
@@ -68,11 +68,11 @@ namespace MBOXConverterWizard
         /// </summary>
         private void btnBrowse_Click(object sender, EventArgs e)
         {
-            folderBrowserDialog1.SelectedPath = txtDominoFilePath.Text;
+            folderBrowserDialog1.SelectedPath = txtSourcePath.Text;
             if (folderBrowserDialog1.ShowDialog() != DialogResult.OK)
                 return;
             strSourceDirectory = folderBrowserDialog1.SelectedPath;
-            txtDominoFilePath.Text = strSourceDirectory;
+            txtSourcePath.Text = strSourceDirectory;
             tvTreePS.Nodes.Clear();
             loadThread = new Thread(LoadSourceTree);
             loadThread.Start();

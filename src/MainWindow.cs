@@ -98,7 +98,7 @@ namespace MBOXConverterWizard
         private ProgressBar progressBar1;
         private Panel panel9;
         private Panel panel3;
-        private TextBox txtDominoFilePath;
+        private TextBox txtSourcePath;
         private TreeView tvTreePS;
         private Label label2;
         private Label label19;
@@ -286,7 +286,7 @@ namespace MBOXConverterWizard
                         this.rtbEULAText.Visible = true;
                         this.btnNext.Visible = false;
                         this.label2.Visible = false;
-                        this.txtDominoFilePath.Visible = false;
+                        this.txtSourcePath.Visible = false;
                         this.btnBrowse.Visible = false;
                         this.btnBrowseAttachment.Visible = false;
                         this.lblAttachments.Visible = false;
@@ -300,7 +300,7 @@ namespace MBOXConverterWizard
                     {
                         this.tabMainWindow.TabPages[0].Text = Resources.InitialConvertorSettings;
                         this.panel3.Visible = true;
-                        txtDominoFilePath.Visible = true;
+                        txtSourcePath.Visible = true;
                         btnBrowse.Visible = true;
                         btnBrowseAttachment.Visible = true;
                         lblAttachments.Visible = true;
@@ -318,7 +318,7 @@ namespace MBOXConverterWizard
                         tvTreePS.Visible = true;
                         btnNext.Visible = true;
                         panel3.Visible = true;
-                        this.txtDominoFilePath.Visible = false;
+                        this.txtSourcePath.Visible = false;
                         this.btnBrowse.Visible = false;
                         this.btnBrowseAttachment.Visible = false;
                         this.lblAttachments.Visible = false;

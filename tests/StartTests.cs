@@ -12,7 +12,7 @@ namespace MBOXConverterWizard.Tests
             {
                 Assert.Equal("Installed", wizard.UI(() => wizard.Form.Text));
                 Assert.Equal("Select Source", wizard.UI(() => ((TabControl)wizard["tabMainWindow"]).TabPages[0].Text));
-                Assert.True(wizard.UI(() => ((Control)wizard["btnBrowse"]).Visible && ((Control)wizard["txtDominoFilePath"]).Visible));
+                Assert.True(wizard.UI(() => ((Control)wizard["btnBrowse"]).Visible && ((Control)wizard["txtSourcePath"]).Visible));
                 Assert.False(wizard.UI(() => ((Control)wizard["tvTreePS"]).Visible));
 
                 wizard.Form.BeginInvoke((MethodInvoker)(() => wizard.Form.Close()));
