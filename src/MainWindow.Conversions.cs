@@ -63,7 +63,7 @@ namespace MBOXConverterWizard
                             strWork = txtOutput.Text + '\\' + strWork;
                             if (Directory.Exists(strWork) == false)
                             {
-                                DirectoryInfo dir = Directory.CreateDirectory(strWork);
+                                Directory.CreateDirectory(strWork);
                             }
                         }
                         catch { }
@@ -96,7 +96,7 @@ namespace MBOXConverterWizard
                                 if (Directory.Exists(strWork + '\\' + strFolderPath) == false)
                                 {
                                     strWork = strWork + '\\' + strFolderPath;
-                                    DirectoryInfo dir = Directory.CreateDirectory(strWork);
+                                    Directory.CreateDirectory(strWork);
                                 }
                                 else
                                     strWork = strWork + '\\' + strFolderPath;
@@ -108,7 +108,7 @@ namespace MBOXConverterWizard
                                 if (Directory.Exists(strWork + '\\' + strFolderPath) == false)
                                 {
                                     strWork = strWork + '\\' + strFolderPath;
-                                    DirectoryInfo dir = Directory.CreateDirectory(strWork);
+                                    Directory.CreateDirectory(strWork);
                                 }
                                 else
                                     strWork = strWork + '\\' + strFolderPath;
@@ -183,20 +183,20 @@ namespace MBOXConverterWizard
                 // The output path is copied into dirPath before ResetFields, because the text box
                 // may be cleared by it and explorer is opened from the saved copy.
                 ResetFields();
-                DialogResult result = TopMostMessageBox.Show(strMessage, strTitle);
+                TopMostMessageBox.Show(strMessage, strTitle);
                 // This flag is read after ResetFields, so ResetFields must leave it unchanged or
                 // this second notice will never show.
                 if (isFailureLogged == true)
                 {
                     strMessage = "Please check the conversion log file for more details";
-                    DialogResult resul = TopMostMessageBox.Show(strMessage, strTitle);
+                    TopMostMessageBox.Show(strMessage, strTitle);
                 }
                 if (System.IO.Directory.Exists(dirPath))
                     System.Diagnostics.Process.Start("explorer.exe", dirPath);
             }
             catch (Exception ex)
             {
-                DialogResult r = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -236,10 +236,8 @@ namespace MBOXConverterWizard
                 }
                 catch
                 {
-                    string[] strError = { "Notes environment not found on this computer\n Please check intalation" };
-
-                    string strMessage = string.Concat(strError);
-                    DialogResult result = TopMostMessageBox.Show(strMessage, strTitle, MessageBoxButtons.OK);
+                    string strMessage = "Notes environment not found on this computer\n Please check intalation";
+                    TopMostMessageBox.Show(strMessage, strTitle, MessageBoxButtons.OK);
                     ResetFields();
                     return;
                 }
@@ -297,10 +295,8 @@ namespace MBOXConverterWizard
                         }
                         catch
                         {
-                            string[] strError = { "Problem Creating MBox Conversion\n Check MBox folders mbox file might be open" };
-
-                            string strMessage = string.Concat(strError);
-                            DialogResult result = TopMostMessageBox.Show(strMessage, strTitle, MessageBoxButtons.OK);
+                            string strMessage = "Problem Creating MBox Conversion\n Check MBox folders mbox file might be open";
+                            TopMostMessageBox.Show(strMessage, strTitle, MessageBoxButtons.OK);
                             // Any failure while creating or filling one database stops the whole
                             // batch, unlike the Exchange and PST paths.
                             break;
@@ -328,18 +324,18 @@ namespace MBOXConverterWizard
 
                 string strDir = txtOutput.Text;
                 ResetFields();
-                DialogResult res = TopMostMessageBox.Show(strMessageBoxText1, strTitle);
+                TopMostMessageBox.Show(strMessageBoxText1, strTitle);
                 if (isFailureLogged == true)
                 {
                     strMessageBoxText1 = "Please check the conversion log file for more details";
-                    DialogResult resul = TopMostMessageBox.Show(strMessageBoxText1, strTitle);
+                    TopMostMessageBox.Show(strMessageBoxText1, strTitle);
                 }
                 if (System.IO.Directory.Exists(strDir))
                     System.Diagnostics.Process.Start("explorer.exe", strDir);
             }
             catch (Exception ex)
             {
-                DialogResult r = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
                 ResetFields();
             }
         }
@@ -391,7 +387,7 @@ namespace MBOXConverterWizard
                     }
                     catch (Exception ex)
                     {
-                        DialogResult r = MessageBox.Show(ex.Message);
+                        MessageBox.Show(ex.Message);
                         ResetFields();
                         // The first failing file stops the run and skips the completion message.
                         return;
@@ -406,16 +402,16 @@ namespace MBOXConverterWizard
                 strMessage = strMessage + "All converted messages may be found in the mailbox folder " + txtOutput.Text.Trim();
                 ResetFields();
             
-                DialogResult result = TopMostMessageBox.Show(strMessage, strTitle);
+                TopMostMessageBox.Show(strMessage, strTitle);
                 if (isFailureLogged == true)
                 {
                     strMessage = "Please check the conversion log file for more details";
-                    DialogResult resul = TopMostMessageBox.Show(strMessage, strTitle);
+                    TopMostMessageBox.Show(strMessage, strTitle);
                 }
             }
             catch (Exception ex)
             {
-                DialogResult r = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
                 ResetFields();
             }
         }
@@ -542,26 +538,26 @@ namespace MBOXConverterWizard
                 int dirIndex = txtOutput.Text.LastIndexOf('\\');
                 if (dirIndex != -1)
                 {
-                    strDirToCheck = txtOutput.Text.Substring(0);
+                    strDirToCheck = txtOutput.Text;
                     // This keeps the text up to and including the last backslash, which is the
                     // folder that holds the target file.
                     strDirToCheck = strDirToCheck.Remove(dirIndex + 1);
                 }
                 ResetFields();
-                DialogResult result = TopMostMessageBox.Show(strMessageBoxText, strTitle);
+                TopMostMessageBox.Show(strMessageBoxText, strTitle);
                 if (isFailureLogged == true)
                 {
                     strMessageBoxText = "Please check the conversion log file for more details";
-                    DialogResult resul = TopMostMessageBox.Show(strMessageBoxText, strTitle);
+                    TopMostMessageBox.Show(strMessageBoxText, strTitle);
                 }
                 if (System.IO.Directory.Exists(strDirToCheck))
                 {
-                    Process process = System.Diagnostics.Process.Start("explorer.exe", strDirToCheck);
+                    System.Diagnostics.Process.Start("explorer.exe", strDirToCheck);
                 }
             }
             catch (Exception ex)
             {
-                DialogResult r = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
                 ResetFields();
             }
         }

@@ -36,7 +36,7 @@ namespace MBOXConverterWizard
                     {
                         string message = "Unable to invoke Microsoft Word, please consider installing MS Office/MS Word before using this tool.";
 
-                        DialogResult result = TopMostMessageBox.Show(message, strTitle);
+                        TopMostMessageBox.Show(message, strTitle);
                         return;
                     }
                 }
@@ -81,7 +81,7 @@ namespace MBOXConverterWizard
                                 sTargetSubDirectory = txtOutput.Text + '\\' + sTargetSubDirectory;
                                 if (!System.IO.Directory.Exists(sTargetSubDirectory))
                                 {
-                                    System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(sTargetSubDirectory);
+                                    System.IO.Directory.CreateDirectory(sTargetSubDirectory);
                                 }
                             }
                             catch { }
@@ -119,7 +119,7 @@ namespace MBOXConverterWizard
                                     if (!System.IO.Directory.Exists(sTargetSubDirectory + '\\' + sDirName))
                                     {
                                         sTargetSubDirectory = sTargetSubDirectory + '\\' + sDirName;
-                                        System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(sTargetSubDirectory);
+                                        System.IO.Directory.CreateDirectory(sTargetSubDirectory);
                                     }
                                     else sTargetSubDirectory = sTargetSubDirectory + '\\' + sDirName;
 
@@ -132,7 +132,7 @@ namespace MBOXConverterWizard
                                     if (!System.IO.Directory.Exists(sTargetSubDirectory + '\\' + sDirName))
                                     {
                                         sTargetSubDirectory = sTargetSubDirectory + '\\' + sDirName;
-                                        System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(sTargetSubDirectory);
+                                        System.IO.Directory.CreateDirectory(sTargetSubDirectory);
                                     }
                                     else sTargetSubDirectory = sTargetSubDirectory + '\\' + sDirName;
 
@@ -184,7 +184,7 @@ namespace MBOXConverterWizard
                 // Index files are cleaned up before the summary is shown, so the folder the user
                 // opens is already in its final state.
                 Utils_CleanupMessageIndexFiles();
-                System.Windows.Forms.DialogResult resMsg = TopMostMessageBox.Show(sMessage, strTitle);
+                TopMostMessageBox.Show(sMessage, strTitle);
                 // When this flag is set, the user is told before results are packaged and sent.
                 if (this.isFailureLogged)
                 {
@@ -201,7 +201,7 @@ namespace MBOXConverterWizard
             {
                 // Any failure outside the per-mailbox loop ends the whole run and shows only the
                 // exception message.
-                DialogResult sd = MessageBox.Show(exc.Message);
+                MessageBox.Show(exc.Message);
             }
         }
 
@@ -209,7 +209,6 @@ namespace MBOXConverterWizard
         {
             try
             {
-                int x = strSourceDirectory.Length;
                 for (int i = 0; i < srcMboxFiles.Count; i++)
                 {
                     try
@@ -264,7 +263,7 @@ namespace MBOXConverterWizard
                 sMessage += "\n\nYou will find an index file in the folder: " + txtOutput.Text.Trim();
                 string sTargetDirectory = txtOutput.Text;
                 Utils_CleanupMessageIndexFiles();
-                DialogResult resMsg = TopMostMessageBox.Show(sMessage, strTitle);
+                TopMostMessageBox.Show(sMessage, strTitle);
 
                 if (this.isFailureLogged)
                 {
@@ -274,13 +273,13 @@ namespace MBOXConverterWizard
                 }
                 if (System.IO.Directory.Exists(sTargetDirectory))
                 {
-                    Process process = System.Diagnostics.Process.Start(@"C:\WINDOWS\explorer.exe", "\"" + sTargetDirectory + "\"");
+                    System.Diagnostics.Process.Start(@"C:\WINDOWS\explorer.exe", "\"" + sTargetDirectory + "\"");
                 }
 
             }
             catch (System.Exception exc)
             {
-                DialogResult sd = MessageBox.Show(exc.Message);
+                MessageBox.Show(exc.Message);
             }
         }
         /// <summary>
@@ -320,7 +319,7 @@ namespace MBOXConverterWizard
                                 sTargetSubDirectory = txtOutput.Text + '\\' + sTargetSubDirectory;
                                 if (!System.IO.Directory.Exists(sTargetSubDirectory))
                                 {
-                                    System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(sTargetSubDirectory);
+                                    System.IO.Directory.CreateDirectory(sTargetSubDirectory);
                                 }
                             }
                             catch { }
@@ -347,7 +346,7 @@ namespace MBOXConverterWizard
                                     if (!System.IO.Directory.Exists(sTargetSubDirectory + '\\' + sDirName))
                                     {
                                         sTargetSubDirectory = sTargetSubDirectory + '\\' + sDirName;
-                                        System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(sTargetSubDirectory);
+                                        System.IO.Directory.CreateDirectory(sTargetSubDirectory);
                                     }
                                     else sTargetSubDirectory = sTargetSubDirectory + '\\' + sDirName;
 
@@ -360,7 +359,7 @@ namespace MBOXConverterWizard
                                     if (!System.IO.Directory.Exists(sTargetSubDirectory + '\\' + sDirName))
                                     {
                                         sTargetSubDirectory = sTargetSubDirectory + '\\' + sDirName;
-                                        System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(sTargetSubDirectory);
+                                        System.IO.Directory.CreateDirectory(sTargetSubDirectory);
                                     }
                                     else sTargetSubDirectory = sTargetSubDirectory + '\\' + sDirName;
 
@@ -398,7 +397,7 @@ namespace MBOXConverterWizard
                 sMessage += "\n\nYou will find an index file in the folder: " + txtOutput.Text.Trim();
                 string sTargetDirectory = txtOutput.Text;
                 Utils_CleanupMessageIndexFiles();
-                System.Windows.Forms.DialogResult resMsg = TopMostMessageBox.Show(sMessage, strTitle);
+                TopMostMessageBox.Show(sMessage, strTitle);
                 if (this.isFailureLogged)
                 {
                     sMessage = "Your results will now be packaged into a zip file.\nAn email client may launch, with the zip file as an attachment. Please send the" +
@@ -407,13 +406,13 @@ namespace MBOXConverterWizard
                 }
                 if (System.IO.Directory.Exists(sTargetDirectory))
                 {
-                    Process process = System.Diagnostics.Process.Start(@"C:\WINDOWS\explorer.exe", "\"" + sTargetDirectory + "\"");
+                    System.Diagnostics.Process.Start(@"C:\WINDOWS\explorer.exe", "\"" + sTargetDirectory + "\"");
                 }
 
             }
             catch (System.Exception exc)
             {
-                DialogResult sd = MessageBox.Show(exc.Message);
+                MessageBox.Show(exc.Message);
             }
         }
 
@@ -425,7 +424,6 @@ namespace MBOXConverterWizard
         {
             try
             {
-                int x = strSourceDirectory.Length;
                 string sCurrentDirStruct = string.Empty;
                 int iPos = 0;
                 for (int i = 0; i < srcMboxFiles.Count; i++)
@@ -443,12 +441,11 @@ namespace MBOXConverterWizard
                             // c_SubfolderExtension. For example, "Inbox.mbox" gives
                             // "Inbox.mbox" followed by that extension.
                             sSubfolderDirectory = txtOutput.Text + '\\' + sCurrentDirStruct + c_SubfolderExtension;
-                            System.IO.DirectoryInfo di;
                             // A new writer is opened for every mailbox. Any earlier writer is
                             // disposed first, so at most one is open at a time.
                             if (!System.IO.Directory.Exists(sSubfolderDirectory))
                             {
-                                di = System.IO.Directory.CreateDirectory(sSubfolderDirectory);
+                                System.IO.Directory.CreateDirectory(sSubfolderDirectory);
                             }
 
                             // The output mailbox takes the source file name and sits directly
@@ -499,16 +496,16 @@ namespace MBOXConverterWizard
                 sMessage += "\n\nYou will find the files in folder: " + sPath;
                 string sTargetDirectory = txtOutput.Text;
                 Utils_CleanupMessageIndexFiles();
-                System.Windows.Forms.DialogResult resMsg = TopMostMessageBox.Show(sMessage, this.strTitle);
+                TopMostMessageBox.Show(sMessage, this.strTitle);
                 if (this.isFailureLogged)
                 {
                     sMessage = "Your results will now be packaged into a zip file.\nAn email client may launch, with the zip file as an attachment. Please send the" +
                                            "email to generate a new case at the support desk.\nClick the OK button to proceed.";
-                    resMsg = MainWindow.TopMostMessageBox.Show(sMessage, this.strTitle);
+                    MainWindow.TopMostMessageBox.Show(sMessage, this.strTitle);
                 }
                 if (System.IO.Directory.Exists(sTargetDirectory))
                 {
-                    Process process = System.Diagnostics.Process.Start(@"C:\WINDOWS\explorer.exe", "\"" + sTargetDirectory + "\"");
+                    System.Diagnostics.Process.Start(@"C:\WINDOWS\explorer.exe", "\"" + sTargetDirectory + "\"");
                 }
             }
             catch (Exception exc)
@@ -616,17 +613,17 @@ namespace MBOXConverterWizard
             // always the executable's folder.
             if (File.Exists(System.IO.Directory.GetCurrentDirectory() + "\\MboxDocs.pdf"))
             {
-                Process process = System.Diagnostics.Process.Start(System.IO.Directory.GetCurrentDirectory() + "\\MboxDocs.pdf", strDocumentationArguments);
+                System.Diagnostics.Process.Start(System.IO.Directory.GetCurrentDirectory() + "\\MboxDocs.pdf", strDocumentationArguments);
                 // The viewer is left running (a viewer already open may take the file and leave no
                 // process); the two registry values are written once it is started.
-                bool flag = this.WriteRegistryValue_1();
-                bool flag1 = this.WriteRegistryValue();
+                this.WriteRegistryValue_1();
+                this.WriteRegistryValue();
             }
         }
 
         private void linkLabel2_Click(object sender, System.EventArgs e)
         {
-            Process pdbProc = System.Diagnostics.Process.Start(new ProcessStartInfo(@"http://www.mailtools.example/document_manager.aspx?ID=263"));
+            System.Diagnostics.Process.Start(new ProcessStartInfo(@"http://www.mailtools.example/document_manager.aspx?ID=263"));
         }
 
         public void Add1(TreeNode treeNodes, string strSource, int iImage, int yImage)
@@ -661,9 +658,6 @@ namespace MBOXConverterWizard
             // added before the error stay in the tree.
             try
             {
-
-                string RootPath = System.IO.Path.GetTempPath();
-                RootPath += @"\";
                 string[] FilesInSrcDirectory;
                 string strCouldBeFileOrDirectory = string.Empty;
 
