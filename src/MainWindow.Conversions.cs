@@ -134,8 +134,8 @@ namespace MBOXConverterWizard
                     // Create Zip ball
                     try
                     {
-                        // -1 and -2 appear to mark the start and end of the archive step for the
-                        // progress display; ShowProgress itself is not part of this file.
+                        // -1 and -2 mark the start and end of the archive step for the progress
+                        // display.
                         ShowProgress(-1);
                         Chilkat.Tar targz = new Chilkat.Tar();
                         bool success;

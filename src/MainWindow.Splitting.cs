@@ -10,9 +10,8 @@ namespace MBOXConverterWizard
     public partial class MainWindow : System.Windows.Forms.Form
     {
         /// <summary>
-        /// MAIN LOGIC OF SPLIT SELECTED MAILBOXES GOES HERE! 
+        /// Splits every selected mailbox into EML files, one folder per mailbox, with Microsoft Word started first.
         /// </summary>
-
         void SplitSelectedMailboxes()
         {
             try
