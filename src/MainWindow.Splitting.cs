@@ -440,8 +440,6 @@ namespace MBOXConverterWizard
                             // c_SubfolderExtension. For example, "Inbox.mbox" gives
                             // "Inbox.mbox" followed by that extension.
                             sSubfolderDirectory = txtOutput.Text + '\\' + sCurrentDirStruct + c_SubfolderExtension;
-                            // A new writer is opened for every mailbox. Any earlier writer is
-                            // disposed first, so at most one is open at a time.
                             if (!System.IO.Directory.Exists(sSubfolderDirectory))
                             {
                                 System.IO.Directory.CreateDirectory(sSubfolderDirectory);
@@ -451,6 +449,8 @@ namespace MBOXConverterWizard
                             // in the output folder, beside the folder created above. An output
                             // mailbox that exists already keeps its messages; these are appended.
                             strOutputMboxPath = txtOutput.Text + '\\' + sCurrentDirStruct;
+                            // A new writer is opened for every mailbox. Any earlier writer is
+                            // disposed first, so at most one is open at a time.
                             if (mboxWriter != null)
                             {
                                 mboxWriter.Dispose();
@@ -472,9 +472,6 @@ namespace MBOXConverterWizard
                         finally
                         {
                             mboxrdReader.Dispose();
-                            // Closes the per-mailbox writer so its file is complete before the
-                            // next mailbox starts.
-                            mboxWriter.Dispose();
                         }
                     }
                     catch (Exception ex)
@@ -482,6 +479,9 @@ namespace MBOXConverterWizard
                         LogFailure(srcMboxFiles[i].ToString(), ex);
                     }
                 }
+                // Each writer is closed when the next mailbox opens its own; this closes the last
+                // one, also when its mailbox could not be read.
+                if (mboxWriter != null) mboxWriter.Dispose();
 
                 string sMessage;
                 if (isCancelled)
